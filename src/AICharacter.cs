@@ -288,7 +288,7 @@ public class AICharacter : Character
         {
             this.aimFollow.enabled = true;
         }
-        else if (this.areaStatus == UnitAreaStatus.Safe && this.aimFollow.enabled)
+        else if (this.areaStatus == UnitAreaStatus.Inside && this.aimFollow.enabled)
         {
             this.aimFollow.enabled = false;
         }

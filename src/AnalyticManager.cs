@@ -214,7 +214,7 @@ public static class AnalyticManager
         });
     }
 
-    public static void LogUI_PopupEvent(string screenType, string extra)
+    public static void LogUI_PopupEvent(string screenType, string extra = "")
     {
         var uiDictionary = new Dictionary<string, object>();
         uiDictionary.Add("ScreenType", screenType);

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.Assertions;
 
 /// <summary>
 /// Singleton scene manager for one arena round. Only the first instance survives Awake; later
@@ -1091,6 +1090,7 @@ public class GameManager : MonoBehaviour
     private void CheckSkin()
     {
         SkinCollection.Instance.DailyPlayCalculation();
+        SkinCollection.Instance.Check4RewardedSkin(SkinCondition.DailyPlay, DataManager.ConsecutiveDailyPlay);
         SkinCollection.Instance.CheckItems(false);
         if (SkinCollection.Instance.IndexList.Count > 0)
             UIScreenController.Instance.OpenCongrats();

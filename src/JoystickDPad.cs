@@ -66,7 +66,7 @@ public class JoystickDPad : MonoBehaviour, IPointerEnterHandler, IPointerExitHan
 	private void SetCenterPosition(){
 
 		//fixed position
-		if (dpadPosition == DPadPosition.Static) {
+		if (dpadPosition == DPadPosition.Left) {
 			
 			// Example: anchored (100,100), size (200,200), scale 2, localScale 1 gives a center of
 			// (400,400).

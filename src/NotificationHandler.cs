@@ -19,6 +19,7 @@ public class NotificationHandler : MonoBehaviour
         // foreground are not shown.
         OneSignal.StartInit("YOUR_ONESIGNAL_APP_ID", "YOUR_GOOGLE_PROJECT_NUMBER")
             .HandleNotificationOpened(HandleNotificationOpened)
+            .HandleNotificationReceived(HandleNotificationReceived)
             .InFocusDisplaying(OneSignal.OSInFocusDisplayOption.None)
             .EndInit();
     }

@@ -207,6 +207,8 @@ public class PlayerCharacter : Character
             // Runs every frame while alive, passing the player's current position.
             GameManager.Instance.MoveAIInView(transform.localPosition);
 
+            SetBoost(BoostButton.Instance.IsTouching);
+
             // Each bound belongs to the next step up. A tail of 45 gives 14, exactly 150 gives 20,
             // and 210 or more gives 22.5.
             if (tailLength < 30)
@@ -257,7 +259,7 @@ public class PlayerCharacter : Character
             if (areaStatus == UnitAreaStatus.Danger)
                 StopCoroutine(dangerZoneRoutine);
             areaStatus = status;
-            if (areaStatus == UnitAreaStatus.Free)
+            if (areaStatus == UnitAreaStatus.Inside)
                 DangerzoneNotifier.Instance.ShowMessage(DangerzoneNotifier.MessageType.None);
             else if (areaStatus == UnitAreaStatus.Warning)
                 DangerzoneNotifier.Instance.ShowMessage(DangerzoneNotifier.MessageType.WarningZone);

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
 
-public enum ControllerType { Left, Dynamic, Right }
 public class SettingsControllerItem : MonoBehaviour
 {
 	public delegate void ControllerItemActions(ControllerType type);

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityModule.NativeShare;
 
 /// <summary>
 /// Popup that shows the captured screenshot with the logo and lets the player share it; closing

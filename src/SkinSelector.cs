@@ -113,7 +113,7 @@ public class SkinSelector : MonoBehaviour
         if (selectedSkinItem.SkinObject.Opened)
         {
             lockPanel.SetActive(false);
-            if (selectedSkinItem.SkinObject.skinType == SkinType.Colorful)
+            if (selectedSkinItem.SkinObject.skinType == SkinType.Multible)
             {
                 // Colorful skins need the MultipleSkinItem component; the next and prev colour
                 // buttons read it without a null check.

@@ -20,6 +20,12 @@ public class TutorialScreen : UIScreen
 
     public static int from;
 
+    public static class FROM_WHERE
+    {
+        public const int HOW_TO_PLAY_PRESSED = 0;
+        public const int PLAY_PRESSED = 1;
+    }
+
     public static bool TutorialShowed
     {
         get
