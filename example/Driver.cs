@@ -18,6 +18,8 @@ public class Driver
     readonly TextWriter output;
     UIScreenType shownScreen = UIScreenType.None;
 
+    public Scene Scene { get { return scene; } }
+
     public Driver(Scene scene, TextWriter output)
     {
         this.scene = scene;
