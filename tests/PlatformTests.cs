@@ -1,0 +1,105 @@
+using System;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class HitBoxItemPool : Pool<HitBox>
+{
+}
+
+public class PlatformTests
+{
+    [Fact]
+    public void PauseEndsTheRoundCountsASessionAfterAMinuteAndKeepsSignIn()
+    {
+        string prefs;
+        using (var play = new Play("{\"BestSurviveTime\": 12.0, \"TutorialShowed\": 1}"))
+        {
+            play.Run("wait 0.1", "tap Canvas/Menu/leaderboardButton", "tap Canvas/Menu/modeSelector/Classic/button",
+                "tap Canvas/StartOffer/CloseButton", "wait 1");
+            Assert.True(play.Scene.Player.Alive);
+            play.Run("pause", "resume");
+            Assert.False(play.Scene.Player.Alive);
+            Assert.Equal(1, Utils.instance.SessionCount);
+            Assert.Contains("[screen] Revive", play.Run("wait 1.6"));
+            play.Run("pause");
+            typeof(Utils).GetField("pauseTime", BindingFlags.Instance | BindingFlags.NonPublic)
+                .SetValue(Utils.instance, DateTime.Now.AddSeconds(-61));
+            play.Run("resume");
+            Assert.Equal(2, Utils.instance.SessionCount);
+            prefs = play.PrefsFile;
+        }
+        using (var play = new Play(prefs))
+        {
+            Assert.Contains("[social] signed in as Player", play.Fresh());
+        }
+    }
+
+    [Fact]
+    public void FpsDisplayShowsSmoothedFrameTime()
+    {
+        using (var play = new Play())
+        {
+            Assert.Contains("text Canvas/fpsText: 16.7 ms (60 fps)", play.Run("wait 2", "look"));
+        }
+    }
+
+    [Fact]
+    public void FacebookExampleMenus()
+    {
+        using (var play = new Play(link: "https://fb.me/snake"))
+        {
+            string printed = play.Run("wait 0.1", "press Refresh Access Token");
+            Assert.Contains("[facebook] RefreshCurrentAccessToken", printed);
+            Assert.Contains("[facebook] result: Error", printed);
+            Assert.Contains("[facebook] LogAppEvent fb_mobile_achievement_unlocked fb_description=Clicked 'Log AppEvent' button",
+                play.Run("press Log FB App Event"));
+            foreach (string label in new[] { "Get App Link", "Fetch Deferred App Link" })
+            {
+                Assert.Contains("[facebook] result: Success {\"url\":\"https://fb.me/snake\"}", play.Run("press " + label));
+            }
+        }
+    }
+
+    [Fact]
+    public void TapOnTransparentCornerOfModeButtonPassesThrough()
+    {
+        using (var play = new Play("{\"BestSurviveTime\": 12.0}"))
+        {
+            foreach (string offset in new[] { "-95 -45", "95 45" })
+            {
+                Assert.Contains("tap passed through", play.Run("wait 0.1", "tap Canvas/Menu/modeSelector/Classic/button " + offset));
+                Assert.Equal(UIScreenType.Menu, play.Scene.Screens.CurrentScreenType);
+            }
+            Assert.Contains("[screen] Tutorial", play.Run("tap Canvas/Menu/modeSelector/Classic/button 0 0"));
+        }
+    }
+
+    [Fact]
+    public void GenericPoolWarmsGetsAndReturns()
+    {
+        using (var play = new Play())
+        {
+            var pool = new GameObject("Pool").AddComponent<HitBoxItemPool>();
+            pool.itemPrefab = new GameObject("Box").AddComponent<HitBox>();
+            pool.itemContainer = pool.transform;
+            var home = new Vector3(-50, 7, 0);
+            pool.SetInitialPosition(home);
+            pool.Warm(2);
+            Assert.Equal(2, pool.transform.childCount);
+            HitBox a = pool.GetItem(), b = pool.GetItem();
+            Assert.Same(pool.transform.GetChild(0).GetComponent<HitBox>(), a);
+            Assert.Same(pool.transform.GetChild(1).GetComponent<HitBox>(), b);
+            Assert.True(a.transform.position == home);
+            // Empty: a new one is made.
+            HitBox c = pool.GetItem();
+            Assert.Equal(3, pool.transform.childCount);
+            Assert.NotSame(a, c);
+            Assert.NotSame(b, c);
+            b.transform.position = Vector3.zero;
+            pool.ReturnItem(b);
+            Assert.True(b.transform.position == home);
+            Assert.Same(b, pool.GetItem());
+        }
+    }
+}
