@@ -514,7 +514,7 @@ namespace UnityEngine
             var list = new List<FieldInfo>();
             for (var b = t; b != null && b != typeof(MonoBehaviour) && b != typeof(Behaviour) && b != typeof(Component) && b != typeof(Object); b = b.BaseType)
                 foreach (var f in b.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!f.IsNotSerialized) list.Add(f);
+                    if (!f.IsDefined(typeof(System.NonSerializedAttribute), false)) list.Add(f);
             return fieldCache[t] = list.ToArray();
         }
 
@@ -557,6 +557,6 @@ namespace UnityEngine
         }
 
         static bool IsPlainSerializable(SysType t) =>
-            t.IsSerializable && !typeof(System.Delegate).IsAssignableFrom(t) && !(t.Namespace ?? "").StartsWith("System");
+            t.IsDefined(typeof(System.SerializableAttribute), false) && !typeof(System.Delegate).IsAssignableFrom(t) && !(t.Namespace ?? "").StartsWith("System");
     }
 }
