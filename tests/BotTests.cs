@@ -1,0 +1,191 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Shared staging for the round tests: rounds started as a player would, and the player placed.</summary>
+static class Arena
+{
+    /// <summary>A returning player past every difficulty step (no evade, no clearing) and signed in.</summary>
+    public const string Veteran = "{\"BestSurviveTime\": 10.0, \"TutorialShowed\": 1, \"BestTailLength\": 200, \"Skin_Long Runner\": 1, \"SocialPlatformLoggedIn\": 1}";
+
+    /// <summary>A round from the menu (start-longer offer closed), or from the first screen for a new player.</summary>
+    public static Play Start(string prefs = Veteran)
+    {
+        var play = new Play(prefs);
+        if (prefs == null)
+        {
+            play.Run("tap Canvas/First/playButton", "tap Canvas/Tutorial/CloseButton", "wait 1");
+        }
+        else
+        {
+            play.Run("tap Canvas/Menu/modeSelector/Classic/button", "tap Canvas/StartOffer/CloseButton", "wait 1");
+        }
+        Assert.True(play.Scene.Player.Alive);
+        return play;
+    }
+
+    /// <summary>Places the player, who has not chosen a direction yet and so stands still, on a free spot.</summary>
+    public static void Put(Play play, Vector2 at)
+    {
+        Assert.True(Free(at), "no free spot at " + at);
+        play.Scene.Player.transform.localPosition = at;
+    }
+
+    public static bool Free(Vector2 at)
+    {
+        return Physics2D.OverlapCircle(at, 1.5f, 1 << GameLayers.Tail.Value | 1 << GameLayers.Character.Value) == null;
+    }
+
+    /// <summary>A free spot at the bot's side (either) at the given distance.</summary>
+    public static Vector2 Beside(AICharacter bot, float distance)
+    {
+        Vector2 ahead = Heading(bot.UnitDirection);
+        return new[] { new Vector2(ahead.y, -ahead.x), new Vector2(-ahead.y, ahead.x) }.Select(d => d * distance).FirstOrDefault(d => Free(bot.Position + d));
+    }
+
+    public static Vector2 Heading(UnitDirection d)
+    {
+        switch (d)
+        {
+            case UnitDirection.Up: return Vector2.up;
+            case UnitDirection.Down: return Vector2.down;
+            case UnitDirection.Left: return Vector2.left;
+            default: return Vector2.right;
+        }
+    }
+
+    /// <summary>Takes the pellets within 16 of a point off the field, then lays n in a line.</summary>
+    public static Collectible[] Pellets(Vector2 at, Vector2 from, Vector2 step, int n = 10)
+    {
+        var near = new Collider2D[600];
+        int count = Physics2D.OverlapCircleNonAlloc(at, 16, near, 1 << GameLayers.Collectible.Value);
+        for (int i = 0; i < count; i++)
+        {
+            CollectiblePool.Instance.ReturnCollectible(near[i].GetComponent<Collectible>());
+        }
+        var pellets = new Collectible[n];
+        for (int i = 0; i < pellets.Length; i++)
+        {
+            pellets[i] = CollectiblePool.Instance.GetCollectible();
+            pellets[i].Initialize(at + from + step * i);
+        }
+        return pellets;
+    }
+
+    /// <summary>A living bot well inside the arena with no other snake's head or tail within r.</summary>
+    public static AICharacter Lonely(Play play, float r = 14)
+    {
+        var hits = new Collider2D[30];
+        return play.Scene.Game.aiCharacters.First(b =>
+        {
+            if (!b.Alive || Mathf.Abs(b.Position.x) > 40 || Mathf.Abs(b.Position.y) > 40) return false;
+            int n = Physics2D.OverlapCircleNonAlloc(b.Position, r, hits, 1 << GameLayers.Tail.Value | 1 << GameLayers.Character.Value);
+            for (int i = 0; i < n; i++)
+            {
+                var tail = hits[i].GetComponent<TailCollider>();
+                if ((tail != null ? tail.Owner : hits[i].GetComponent<Character>()) != b) return false;
+            }
+            return true;
+        });
+    }
+}
+
+public class BotTests
+{
+    [Fact]
+    public void BotsSteerToPelletsAndAwayFromDangerPauseOutOfViewGrowAndRespawn()
+    {
+        using (var play = Arena.Start())
+        {
+            var game = play.Scene.Game;
+            // Interest: pellets off to one side, out of reach unless the bot turns to them.
+            AICharacter bot = Arena.Lonely(play);
+            Vector2 ahead = Arena.Heading(bot.UnitDirection), away = Arena.Beside(bot, 10);
+            Arena.Put(play, bot.Position + away);
+            Collectible[] pellets = Arena.Pellets(bot.Position, away * -.6f + ahead * 2, ahead);
+            play.Run("wait 2");
+            Assert.False(bot.isPause);
+            Assert.InRange(pellets.Count(p => p.transform.position.x < -900), 4, 10);
+
+            // Danger: the player's head stands in the bot's way, with pellets just past it.
+            ahead = Arena.Heading(bot.UnitDirection);
+            Arena.Put(play, bot.Position + ahead * 3);
+            Arena.Pellets(bot.Position, ahead * 5, ahead);
+            play.Run("wait 1.5");
+            Assert.True(play.Scene.Player.Alive && bot.Alive, "the bot ran into the player");
+
+            // Out of view: paused, and still growing and laying their tails.
+            var paused = game.aiCharacters.Where(b => b.Alive && b.isPause).Select(b => (b, b.TailLength, b.GetTailLength())).ToArray();
+            play.Run("wait 3");
+            var still = paused.Where(p => p.b.Alive && p.b.isPause).ToArray();
+            Assert.True(still.Length > 3);
+            Assert.True(still.Sum(p => p.b.TailLength - p.Item2) > 0 && still.Sum(p => p.b.GetTailLength() - p.Item3) > 0, "paused bots neither grew nor laid tail");
+
+            // A dead bot comes back.
+            game.DieProgress(still[0].b);
+            Assert.False(still[0].b.Alive);
+            play.Run("wait 1.5");
+            Assert.True(still[0].b.Alive);
+        }
+
+        // A new player: bots evade them for a while, and bots just out of view are cleared.
+        using (var play = Arena.Start(null))
+        {
+            Assert.True(play.Scene.Game.IsEvade);
+            AICharacter bot = Arena.Lonely(play);
+            Arena.Put(play, bot.Position + Arena.Beside(bot, 17));
+            play.Run("wait 0.5");
+            Assert.False(bot.Alive);
+            Assert.Equal(0, play.Scene.Player.killCount);
+        }
+    }
+
+    [Fact]
+    public void DifficultyStepFollowsTheBestLength()
+    {
+        // best length -> evading at first, a bot just out of view cleared, still evading after 11 s
+        // (a best below 40 is the new player's step, in the bots' job test)
+        foreach (var step in new[] { (40, true, false, false), (99, true, false, false), (100, false, false, false) })
+        {
+            using (var play = Arena.Start(Arena.Veteran.Replace("200", step.Item1.ToString())))
+            {
+                Assert.Equal(step.Item2, play.Scene.Game.IsEvade);
+                AICharacter bot = Arena.Lonely(play);
+                Arena.Put(play, bot.Position + Arena.Beside(bot, 17));
+                play.Run("wait 0.5");
+                Assert.Equal(step.Item3, !bot.Alive);
+                play.Run("wait 9.5");
+                Assert.True(play.Scene.Player.Alive);
+                Assert.Equal(step.Item4, play.Scene.Game.IsEvade);
+            }
+        }
+    }
+
+    [Fact]
+    public void PausedBotsLayTheirGapInStraightRunsThatNeverReverseOrLeaveTheArena()
+    {
+        using (var play = Arena.Start())
+        {
+            AICharacter[] bots = play.Scene.Game.aiCharacters;
+            int runs = 0;
+            for (int frame = 0; frame < 180; frame++)
+            {
+                var before = bots.Select(b => (b.Alive && b.isPause, b.Position, b.LastAddedDirection, b.GetTailLength())).ToArray();
+                play.Driver.Frame();
+                for (int i = 0; i < bots.Length; i++)
+                {
+                    Vector2 run = bots[i].Position - before[i].Item2;
+                    if (before[i].Item1 && bots[i].isPause && bots[i].Alive && run.magnitude > 1)
+                    {
+                        runs++;
+                        Assert.True(Mathf.Abs(run.x) < 1e-3f || Mathf.Abs(run.y) < 1e-3f);
+                        Assert.InRange(run.magnitude, 5 - 1e-3f, Mathf.Min(24, bots[i].TailLength - before[i].Item4) + 1e-3f);
+                        Assert.NotEqual(-Arena.Heading(before[i].Item3), run.normalized);
+                        Assert.True(Mathf.Abs(bots[i].Position.x) < 70 && Mathf.Abs(bots[i].Position.y) < 70);
+                    }
+                }
+            }
+            Assert.True(runs > 5);
+        }
+    }
+}
