@@ -190,7 +190,7 @@ public class Driver
             output.WriteLine("text " + PathOf(t) + ": " + text.Replace("\n", "\\n"));
         }
         var selectable = t.GetComponent<Selectable>();
-        if (selectable != null && selectable.enabled && selectable.interactable && Interactable(t))
+        if (selectable != null && selectable.Tappable)
         {
             output.WriteLine("button " + PathOf(t));
         }
@@ -198,19 +198,6 @@ public class Driver
         {
             LookAt(t.GetChild(i));
         }
-    }
-
-    static bool Interactable(Transform t)
-    {
-        for (; t != null; t = t.parent)
-        {
-            var group = t.GetComponent<CanvasGroup>();
-            if (group != null && (!group.interactable || !group.blocksRaycasts))
-            {
-                return false;
-            }
-        }
-        return true;
     }
 
     #endregion
@@ -241,7 +228,7 @@ public class Driver
         string[] words = rest.Split(' ');
         GameObject target = Find(words[0]);
         var selectable = target == null ? null : target.GetComponent<Selectable>();
-        if (selectable == null || !target.activeInHierarchy || !selectable.enabled || !selectable.interactable || !Interactable(target.transform))
+        if (selectable == null || !selectable.Tappable)
         {
             output.WriteLine("nothing to tap at " + words[0]);
             return;
@@ -261,12 +248,11 @@ public class Driver
         }
         if (selectable is Button button)
         {
-            button.onClick.Invoke();
+            button.Press();
         }
         else if (selectable is Toggle toggle)
         {
-            // A toggle in a group stays on when tapped again.
-            toggle.isOn = toggle.group != null || !toggle.isOn;
+            toggle.Press();
         }
         Frame();
     }

@@ -106,9 +106,9 @@ namespace UnityEngine.UI
         /// <summary>interactable, and no parent CanvasGroup turns interaction off.</summary>
         public bool IsInteractable() => interactable && CanvasGroup.Allows(transform, false);
 
-        /// <summary>Whether a tap reaches this control: active, enabled, interactable, not behind a group
-        /// that lets raycasts through.</summary>
-        internal bool Tappable => isActiveAndEnabled && IsInteractable() && CanvasGroup.Allows(transform, true);
+        /// <summary>Host: whether a tap reaches this control: active, enabled, interactable, not behind a
+        /// group that lets raycasts through.</summary>
+        public bool Tappable => isActiveAndEnabled && IsInteractable() && CanvasGroup.Allows(transform, true);
     }
 
     public class Button : Selectable
