@@ -81,7 +81,7 @@ public class Driver
             case "resume": Engine.SendApplicationPause(false); Frame(); break;
             case "ads": Ads(rest); break;
             case "notify": OneSignal.Deliver(rest); Frame(); break;
-            case "press": GUILayout.Press(rest); Frame(); break;
+            case "press": Press(rest); break;
             default: output.WriteLine("unknown command: " + words[0]); break;
         }
         ReportScreen();
@@ -223,6 +223,16 @@ public class Driver
     /// Taps a Button or Toggle at its centre, or at an offset in pixels from it. A raycast filter
     /// on the object is asked first; a tap it refuses passes through.
     /// </summary>
+    void Press(string label)
+    {
+        GUILayout.Press(label);
+        Frame();
+        if (GUILayout.Missed(label))
+        {
+            output.WriteLine("nothing to press: " + label);
+        }
+    }
+
     void Tap(string rest)
     {
         string[] words = rest.Split(' ');
@@ -238,6 +248,13 @@ public class Driver
         if (words.Length == 3)
         {
             point += new Vector2(Number(words[1]), Number(words[2]));
+        }
+        RectTransformUtility.ScreenPointToLocalPointInRectangle(rect, point, null, out Vector2 local);
+        Rect area = rect.rect;
+        if (local.x < area.xMin || local.x > area.xMax || local.y < area.yMin || local.y > area.yMax)
+        {
+            output.WriteLine("nothing to tap at " + words[0]);
+            return;
         }
         var filter = target.GetComponent<ICanvasRaycastFilter>();
         if (filter != null && !filter.IsRaycastLocationValid(point, null))
@@ -287,7 +304,7 @@ public class Driver
         var dynamicPad = holder.GetComponent<DynamicJoystickDPad>();
         if (dynamicPad != null)
         {
-            dynamicPad.OnPointerDown(Pointer(new Vector2(540, 500)));
+            dynamicPad.OnPointerDown(Pointer(new Vector2(480, 540)));
             Frame();
         }
         var pad = holder.GetComponentInChildren<JoystickDPad>();
@@ -304,7 +321,7 @@ public class Driver
 
     void Swipe(string rest)
     {
-        Vector2 start = new Vector2(540, 960);
+        Vector2 start = new Vector2(960, 540);
         Vector2 end = start + Direction(rest) * 300;
         Input.Press(start);
         Frame();

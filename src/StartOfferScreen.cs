@@ -122,7 +122,7 @@ public class StartOfferScreen : UIScreen
 
         // Example: Length 15 and CharacterLength 10 give (15-10)/10*100 = "%50 Longer". The float
         // cast keeps the fraction from truncating to 0.
-        percentageText.text = string.Format("%{0} Longer", ((Length - Values.Instance.CharacterLength) / (float)Values.Instance.CharacterLength) * 100);
+        percentageText.text = string.Format("%{0:G7} Longer", ((Length - Values.Instance.CharacterLength) / (float)Values.Instance.CharacterLength) * 100);
 
         longSnakeHead.sprite = shortSnakeHead.sprite = SkinCollection.Instance.selectedSkinItem.SkinObject.skinSprites.headSprite;
 

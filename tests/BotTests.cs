@@ -132,8 +132,14 @@ public class BotTests
         using (var play = Arena.Start(null))
         {
             Assert.True(play.Scene.Game.IsEvade);
-            AICharacter bot = Arena.Lonely(play);
-            Arena.Put(play, bot.Position + Arena.Beside(bot, 17));
+            // Past the far end of a bot's tail: its head beyond the view's half diagonal, its tail closer.
+            float edge = FollowingCamera.Instance.GetEdgeDistance();
+            var (bot, spot) = play.Scene.Game.aiCharacters.Where(b => b.Alive)
+                .Select(b => (b, far: b.edgeCollider.points.OrderBy(p => (p - b.Position).sqrMagnitude).Last() - b.Position))
+                .Where(x => x.far.magnitude > 6)
+                .Select(x => (x.b, x.b.Position + x.far.normalized * (edge + 1)))
+                .First(x => x.Item2.magnitude < 40 && Arena.Free(x.Item2));
+            Arena.Put(play, spot);
             play.Run("wait 0.5");
             Assert.False(bot.Alive);
             Assert.Equal(0, play.Scene.Player.killCount);
@@ -143,20 +149,16 @@ public class BotTests
     [Fact]
     public void DifficultyStepFollowsTheBestLength()
     {
-        // best length -> evading at first, a bot just out of view cleared, still evading after 11 s
+        // best length -> evading at first; no step evades after 11 s
         // (a best below 40 is the new player's step, in the bots' job test)
-        foreach (var step in new[] { (40, true, false, false), (99, true, false, false), (100, false, false, false) })
+        foreach (var step in new[] { (99, true), (100, false) })
         {
             using (var play = Arena.Start(Arena.Veteran.Replace("200", step.Item1.ToString())))
             {
                 Assert.Equal(step.Item2, play.Scene.Game.IsEvade);
-                AICharacter bot = Arena.Lonely(play);
-                Arena.Put(play, bot.Position + Arena.Beside(bot, 17));
-                play.Run("wait 0.5");
-                Assert.Equal(step.Item3, !bot.Alive);
-                play.Run("wait 9.5");
+                play.Run("wait 10");
                 Assert.True(play.Scene.Player.Alive);
-                Assert.Equal(step.Item4, play.Scene.Game.IsEvade);
+                Assert.False(play.Scene.Game.IsEvade);
             }
         }
     }

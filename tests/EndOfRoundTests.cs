@@ -192,11 +192,11 @@ public class EndOfRoundTests
         {
             play.Run("tap Canvas/Game/takeScreenshot", "wait 0.2");
             Texture2D shot = CaptureScreenshot.instance.ScreenshotWithLogoTexture;
-            Assert.Equal((1536, 1920), (shot.width, shot.height));
+            Assert.Equal((864, 1080), (shot.width, shot.height));
             // The round logo sits centred near the bottom; its transparent corners keep the screen.
-            Assert.Equal(Color.white, shot.GetPixel(768, 72));
+            Assert.Equal(Color.white, shot.GetPixel(432, 72));
             Assert.NotEqual(Color.white, shot.GetPixel(5, 5));
-            Assert.Equal(shot.GetPixel(5, 5), shot.GetPixel(737, 41));
+            Assert.Equal(shot.GetPixel(5, 5), shot.GetPixel(401, 41));
             Assert.Same(shot, play.Scene.Screens.gameScreen.screenshotImage.texture);
 
             Die(play);
@@ -207,7 +207,7 @@ public class EndOfRoundTests
             Assert.Equal(new Vector2(800, 1000), screen.ssImage.rectTransform.sizeDelta);
             string shared = play.Run("tap Canvas/Screenshot/instButton");
             Assert.Contains("[share] instagram text=\"Hey! Look at that awesome screenshot from #snixio ! http", shared);
-            Assert.Contains(" 1536x1920", shared);
+            Assert.Contains(" 864x1080", shared);
             Assert.Contains("[screen] Menu", play.Run("tap Canvas/Screenshot/closeButton"));
             Assert.False(play.Scene.Game.screenshotTaken);
         }

@@ -102,12 +102,15 @@ public class MenuTests
     [Fact]
     public void StartLongerOfferFinishedAdGivesTheLongerSnake()
     {
-        using (var play = new Play(Returning))
+        // Seed 8 offers 34 m: %240 Longer, a float that is not exact.
+        using (var play = new Play(Returning, seed: 8))
         {
             play.Run("wait 0.1", Classic);
             int offered = play.Scene.Screens.startOfferScreen.Length;
             Assert.InRange(offered, 20, 49);
-            Assert.Contains("longLengthText: " + offered + "m", play.Run("look"));
+            string shown = play.Run("look");
+            Assert.Contains("longLengthText: " + offered + "m", shown);
+            Assert.Contains("percentageText: %" + (offered - 10) * 10 + " Longer", shown);
             string printed = play.Run("tap Canvas/StartOffer/WatchButton", "wait 0.2");
             Assert.Contains("[ads] rewarded video ended: CLOSE_FINISHED", printed);
             Assert.Contains("[screen] Game", printed);

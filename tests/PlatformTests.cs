@@ -54,6 +54,7 @@ public class PlatformTests
             Assert.Contains("[facebook] result: Error", printed);
             Assert.Contains("[facebook] LogAppEvent fb_mobile_achievement_unlocked fb_description=Clicked 'Log AppEvent' button",
                 play.Run("press Log FB App Event"));
+            Assert.Contains("nothing to press: Log Out", play.Run("press Log Out"));
             foreach (string label in new[] { "Get App Link", "Fetch Deferred App Link" })
             {
                 Assert.Contains("[facebook] result: Success {\"url\":\"https://fb.me/snake\"}", play.Run("press " + label));
@@ -71,6 +72,7 @@ public class PlatformTests
                 Assert.Contains("tap passed through", play.Run("wait 0.1", "tap Canvas/Menu/modeSelector/Classic/button " + offset));
                 Assert.Equal(UIScreenType.Menu, play.Scene.Screens.CurrentScreenType);
             }
+            Assert.Contains("nothing to tap at", play.Run("tap Canvas/Menu/modeSelector/Classic/button 150 0"));
             Assert.Contains("[screen] Tutorial", play.Run("tap Canvas/Menu/modeSelector/Classic/button 0 0"));
         }
     }

@@ -29,12 +29,13 @@ namespace UnityEngine
                 Animator.AdvanceAll();
                 VideoPlayer.AdvanceAll();
             };
-            Engine.GuiDone += () => { Input.EndFrame(); GUILayout.pending.Clear(); };
+            Engine.GuiDone += () => { Input.EndFrame(); GUILayout.EndFrame(); };
             Engine.Resetting += () =>
             {
                 EventSystem.current = null;
                 Input.ResetState();
                 GUILayout.pending.Clear();
+                GUILayout.missed.Clear();
                 Social.Active = null;
                 Camera.ResetAll();
                 Animator.live.Clear();
@@ -71,11 +72,11 @@ namespace UnityEngine
         public const int SystemSetting = -2;
     }
 
-    /// <summary>Screen size in pixels (1080x1920 unless the host sets another).</summary>
+    /// <summary>Screen size in pixels (1920x1080 unless the host sets another).</summary>
     public static class Screen
     {
-        public static int width { get; set; } = 1080;
-        public static int height { get; set; } = 1920;
+        public static int width { get; set; } = 1920;
+        public static int height { get; set; } = 1080;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
     }
 
@@ -303,11 +304,17 @@ namespace UnityEngine
     public static class GUILayout
     {
         internal static readonly HashSet<string> pending = new HashSet<string>();
+        internal static readonly HashSet<string> missed = new HashSet<string>();
 
         public static bool Button(string text) => pending.Remove(text);
 
         /// <summary>Host: the next Button(label) drawn in this frame's OnGUI returns true (once).
         /// Pending presses are dropped after the OnGUI phase.</summary>
         public static void Press(string label) => pending.Add(label);
+
+        /// <summary>Host: whether a label pressed before the last OnGUI phase was drawn by no Button.</summary>
+        public static bool Missed(string label) => missed.Contains(label);
+
+        internal static void EndFrame() { missed.Clear(); missed.UnionWith(pending); pending.Clear(); }
     }
 }
