@@ -177,7 +177,7 @@ public class Driver
         {
             text = input.text;
         }
-        else if (tmp != null && tmp.enabled && (t.parent == null || t.parent.GetComponent<TMP_InputField>() == null))
+        else if (tmp != null && tmp.enabled)
         {
             text = tmp.text;
         }

@@ -40,8 +40,6 @@ public class AdManager : MonoBehaviour
 
     private Ad rewardedAd;
     private Ad interstitialAd;
-    private bool rewardedRequested;
-    private bool interstitialRequested;
 
     void Awake()
     {
@@ -73,17 +71,11 @@ public class AdManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Asks for a rewarded ad unless one is loaded or already asked for.
+    /// Asks for a rewarded ad; the ad is kept when one comes.
     /// </summary>
     public void RequestRewardedAd()
     {
-        if (rewardedAd == null && !rewardedRequested)
-        {
-            rewardedRequested = true;
-            Fyber.Request(AdFormat.RewardedVideo,
-                ad => { rewardedRequested = false; rewardedAd = ad; },
-                format => { rewardedRequested = false; });
-        }
+        Fyber.Request(AdFormat.RewardedVideo, ad => rewardedAd = ad, format => { });
     }
 
     /// <summary>
@@ -118,12 +110,6 @@ public class AdManager : MonoBehaviour
 
     private void RequestInterstitialAd()
     {
-        if (interstitialAd == null && !interstitialRequested)
-        {
-            interstitialRequested = true;
-            Fyber.Request(AdFormat.Interstitial,
-                ad => { interstitialRequested = false; interstitialAd = ad; },
-                format => { interstitialRequested = false; });
-        }
+        Fyber.Request(AdFormat.Interstitial, ad => interstitialAd = ad, format => { });
     }
 }

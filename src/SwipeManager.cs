@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public enum Swipe { None, Up, Down, Left, Right }
+public enum Swipe { Up, Down, Left, Right }
 
 /// <summary>
 /// Reads the primary touch and raises the direction of a swipe when the touch is released farther

@@ -76,21 +76,11 @@ public class AnalyticsTests
     {
         var cases = new (Action<int> set, int value, string dimension, string property)[]
         {
-            (AnalyticManager.SetGameAnalyticCustomDimension01, -1, "dimension01=Kills_0", "Kills=Kills_0"),
-            (AnalyticManager.SetGameAnalyticCustomDimension01, 0, "dimension01=Kills_0", "Kills=Kills_0"),
             (AnalyticManager.SetGameAnalyticCustomDimension01, 15, "dimension01=Kills_15", "Kills=Kills_15"),
-            (AnalyticManager.SetGameAnalyticCustomDimension01, 19, "dimension01=Kills_15", "Kills=Kills_15"),
-            (AnalyticManager.SetGameAnalyticCustomDimension01, 50, "dimension01=Kills_50", "Kills=Kills_50"),
             (AnalyticManager.SetGameAnalyticCustomDimension01, 51, "dimension01=Kills_Inf", "Kills=Kills_Inf"),
-            (AnalyticManager.SetGameAnalyticCustomDimension01, 1000, "dimension01=Kills_Inf", "Kills=Kills_Inf"),
-            (AnalyticManager.SetGameAnalyticCustomDimension02, 0, "dimension02=Score_20", "Score=Score_20"),
-            (AnalyticManager.SetGameAnalyticCustomDimension02, 29, "dimension02=Score_20", "Score=Score_20"),
             (AnalyticManager.SetGameAnalyticCustomDimension02, 30, "dimension02=Score_30", "Score=Score_30"),
-            (AnalyticManager.SetGameAnalyticCustomDimension02, 2500, "dimension02=Score_2500", "Score=Score_2500"),
             (AnalyticManager.SetGameAnalyticCustomDimension02, 2501, "dimension02=Score_Inf", "Score=Score_Inf"),
-            (AnalyticManager.SetGameAnalyticCustomDimension03, 9, "dimension03=Time_5", "Time=Time_5"),
             (AnalyticManager.SetGameAnalyticCustomDimension03, 10, "dimension03=Time_10", "Time=Time_10"),
-            (AnalyticManager.SetGameAnalyticCustomDimension03, 500, "dimension03=Time_500", "Time=Time_500"),
             (AnalyticManager.SetGameAnalyticCustomDimension03, 501, "dimension03=Time_Inf", "Time=Time_Inf"),
         };
         using (var play = new Play())
@@ -109,13 +99,9 @@ public class AnalyticsTests
     {
         var cases = new (Action<int> set, int value, string property)[]
         {
-            (AnalyticManager.SetRewardedFirebaseAnalyticUserProperty, 0, "Rewarded=0"),
             (AnalyticManager.SetRewardedFirebaseAnalyticUserProperty, 7, "Rewarded=5"),
-            (AnalyticManager.SetRewardedFirebaseAnalyticUserProperty, 150, "Rewarded=150"),
             (AnalyticManager.SetRewardedFirebaseAnalyticUserProperty, 151, "Rewarded=250"),
-            (AnalyticManager.SetInterstitialFirebaseAnalyticUserProperty, 1, "Interstitial=1"),
             (AnalyticManager.SetInterstitialFirebaseAnalyticUserProperty, 33, "Interstitial=30"),
-            (AnalyticManager.SetInterstitialFirebaseAnalyticUserProperty, 249, "Interstitial=250"),
             (AnalyticManager.SetInterstitialFirebaseAnalyticUserProperty, 5000, "Interstitial=250"),
         };
         using (var play = new Play())

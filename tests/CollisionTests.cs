@@ -34,9 +34,9 @@ public class CollisionTests
         using (var play = Arena.Start())
         {
             var hits = new Collider2D[8];
-            var spot = play.Scene.Game.aiCharacters.Where(c => c.Alive).SelectMany(c => Enumerable.Range(1, c.tailRenderer.positionCount - 1).Select(i =>
+            var spot = play.Scene.Game.aiCharacters.Where(c => c.Alive).SelectMany(c => Enumerable.Range(1, c.edgeCollider.points.Length - 1).Select(i =>
             {
-                Vector2 a = c.tailRenderer.GetPosition(i - 1), b = c.tailRenderer.GetPosition(i);
+                Vector2 a = c.edgeCollider.points[i - 1], b = c.edgeCollider.points[i];
                 return (c, mid: (a + b) / 2, across: new Vector2(b.y - a.y, a.x - b.x).normalized, length: Vector2.Distance(a, b));
             })).First(t => t.length >= 6 && Vector2.Distance(t.c.Position, t.mid) > 6
                 && Physics2D.OverlapCircleNonAlloc(t.mid + t.across * 2.5f, 3.5f, hits, 1 << GameLayers.Tail.Value | 1 << GameLayers.Character.Value) == 1);
@@ -55,8 +55,8 @@ public class CollisionTests
         using (var play = Arena.Start())
         {
             AICharacter bot = Arena.Lonely(play);
-            var line = bot.tailRenderer;
-            int pellets = PelletsOnField(), drops = Enumerable.Range(1, line.positionCount - 1).Sum(i => Mathf.Max(1, (int)(Vector3.Distance(line.GetPosition(i - 1), line.GetPosition(i)) / 2)));
+            Vector2[] line = bot.edgeCollider.points;
+            int pellets = PelletsOnField(), drops = Enumerable.Range(1, line.Length - 1).Sum(i => Mathf.Max(1, (int)(Vector2.Distance(line[i - 1], line[i]) / 2)));
             HeadOn(play, bot, 10);
             play.Run("wait 0.3");
             Assert.False(bot.Alive);

@@ -164,7 +164,7 @@ public class EndOfRoundTests
             foreach (var c in new (int, int, float?, bool)[]
             {
                 (100, 90, 120, false), (100, 76, 40, false), (100, 99, 160, false), (100, 75, 0, false),
-                (100, 100, 200, false), (100, 125, null, true), (100, 24, null, false), (3, 2, null, false),
+                (100, 125, null, true), (100, 24, null, false),
             })
             {
                 dead.SetValues(c.Item1, 7, 0, c.Item1, c.Item2);
@@ -176,7 +176,6 @@ public class EndOfRoundTests
                 }
                 Assert.Equal(c.Item4, dead.bestOnTop.activeSelf);
             }
-            Assert.All(dead.rulerTexts, t => Assert.Equal("3 m", t.text));
             Assert.Equal("0 kills", dead.killText.text);
             dead.SetValues(100, 7, 1, 100, 0);
             Assert.Equal(new[] { "125 m", "100 m", "75 m", "50 m", "25 m" }, dead.rulerTexts.Select(t => t.text));

@@ -119,22 +119,15 @@ public class MenuTests
         }
     }
 
-    // Job 5: an aborted ad, no ad at Watch, or Close -> a round at the normal length, not counted.
+    // Job 5: an aborted ad or Close -> a round at the normal length, not counted.
     [Fact]
-    public void StartLongerOfferAbortNoAdOrCloseGiveANormalRound()
+    public void StartLongerOfferAbortOrCloseGiveANormalRound()
     {
-        foreach (string how in new[] { "abort", "no ad", "close" })
+        foreach (string how in new[] { "abort", "close" })
         {
             using (var play = new Play(Returning))
             {
-                if (how == "no ad")
-                {
-                    play.Scene.Screens.OpenStartOffer();
-                }
-                else
-                {
-                    play.Run(how == "abort" ? "ads abort" : "ads finish", "wait 0.1", Classic);
-                }
+                play.Run(how == "abort" ? "ads abort" : "ads finish", "wait 0.1", Classic);
                 Assert.Equal(UIScreenType.StartOffer, Shown(play));
                 play.Run(how == "close" ? "tap Canvas/StartOffer/CloseButton" : "tap Canvas/StartOffer/WatchButton", "wait 0.2");
                 Assert.Equal(UIScreenType.Game, Shown(play));

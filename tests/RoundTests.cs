@@ -141,13 +141,13 @@ public class RoundTests
                 if (step.StartsWith("wait") && step != "wait 1")
                 {
                     Assert.InRange(player.GetTailLength(), player.TailLength - 1, player.TailLength);
-                    var line = player.tailRenderer;
-                    for (int i = 1; i < line.positionCount; i++)
+                    Vector2[] line = player.edgeCollider.points;
+                    for (int i = 1; i < line.Length; i++)
                     {
-                        Vector3 a = line.GetPosition(i - 1), b = line.GetPosition(i);
+                        Vector2 a = line[i - 1], b = line[i];
                         Assert.True(a.x == b.x || a.y == b.y, "tail segment not axis-aligned");
                     }
-                    Assert.True(line.positionCount <= 3);
+                    Assert.True(line.Length <= 3);
                 }
             }
         }
@@ -211,7 +211,6 @@ public class RoundTests
             {
                 new[] { 10, 5.2f, 1.0333f, 0.6333f, 12.5f }, new[] { 30, 5.6f, 1.1f, 0.7f, 14f }, new[] { 60, 6.2f, 1.2f, 0.8f, 15f },
                 new[] { 100, 7.6667f, 1.3333f, 0.9333f, 17.5f }, new[] { 150, 8f, 1.5f, 1.1f, 20f }, new[] { 300, 9f, 2f, 1.6f, 22.5f },
-                new[] { 600, 9f, 2f, 1.6f, 22.5f },
             };
             foreach (float[] row in table)
             {

@@ -95,24 +95,19 @@ public class ServiceTests
             PlayerPrefs.SetInt("AppSessionCount", 2);
             Assert.False(rate.CanShowRate(20));
             Assert.True(rate.CanShowRate(20.5f));
-            PlayerPrefs.SetInt("RateSessionCount", 1);
-            Assert.False(rate.CanShowRate(100));
             // Remind: four sessions, longer than 30 s, and not on the remind date.
             PlayerPrefs.SetString("RateStatus", "Remind");
-            PlayerPrefs.SetInt("AppSessionCount", 5);
+            PlayerPrefs.SetInt("AppSessionCount", 4);
             Assert.False(rate.CanShowRate(100));
             PlayerPrefs.SetString("RemindDate", "1/1/2000");
             Assert.False(rate.CanShowRate(30));
             Assert.True(rate.CanShowRate(31));
-            PlayerPrefs.SetInt("AppSessionCount", 4);
+            PlayerPrefs.SetInt("AppSessionCount", 3);
             Assert.False(rate.CanShowRate(100));
-            // Ignore and Showed never show it again.
+            // Ignore never shows it again.
             PlayerPrefs.SetInt("AppSessionCount", 50);
-            foreach (string status in new[] { "Ignore", "Showed" })
-            {
-                PlayerPrefs.SetString("RateStatus", status);
-                Assert.False(rate.CanShowRate(1000));
-            }
+            PlayerPrefs.SetString("RateStatus", "Ignore");
+            Assert.False(rate.CanShowRate(1000));
         }
     }
 

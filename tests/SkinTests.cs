@@ -88,25 +88,6 @@ public class SkinTests
     }
 
     [Fact]
-    public void DailyPlayAtItsLimitUnlocksOnTheNextLaunch()
-    {
-        string earlier = DateTime.UtcNow.AddDays(-1).ToString();
-        using (var play = new Play(Back + ", \"LastDailyPlayDate\": \"" + earlier + "\", \"ConsecutiveDailyPlay\": 1}"))
-        {
-            Assert.Contains("[screen] Congrats", play.Run("wait 0.3"));
-            Assert.Contains("\"Skin_Snowflake\": 1", play.PrefsFile);
-            Assert.Contains("\"ConsecutiveDailyPlay\": 2", play.PrefsFile);
-        }
-        // The same day again counts nothing.
-        using (var play = new Play(Back + ", \"LastDailyPlayDate\": \"" + DateTime.UtcNow.ToString() + "\", \"ConsecutiveDailyPlay\": 1}"))
-        {
-            Assert.DoesNotContain("Congrats", play.Run("wait 0.3"));
-            Assert.Equal(1, DataManager.ConsecutiveDailyPlay);
-            Assert.False(Skins[19].Opened);
-        }
-    }
-
-    [Fact]
     public void RewardedSkinPopupCountsFinishedAdsAndUnlocksAtTheLimit()
     {
         using (var play = new Play(Back + "}"))

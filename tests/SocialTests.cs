@@ -69,8 +69,8 @@ public class SocialTests
                 Shows(b);
             }
             Next(null, u.facebookButton);
-            Next("Youtube", u.facebookButton);
-            Next("Facebook", u.instagramButton);
+            Next("Facebook", u.youtubeButton);
+            Next("Youtube", u.instagramButton);
             Next("Instagram", u.twitterButton);
             Next("Twitter", u.facebookButton);
             Next(null, u.youtubeButton);

@@ -18,7 +18,6 @@ namespace Facebook.Unity
     {
         string Error { get; }
         string RawResult { get; }
-        bool Cancelled { get; }
     }
 
     public interface IAppLinkResult : IResult
@@ -34,7 +33,6 @@ namespace Facebook.Unity
     {
         public string Error { get; set; }
         public string RawResult { get; set; }
-        public bool Cancelled { get; set; }
         public string Url { get; set; }
     }
 
@@ -148,7 +146,6 @@ namespace Facebook.Unity.Example
     public abstract class MenuBase : MonoBehaviour
     {
         protected string Status { get; set; } = "Ready";
-        protected string LastResponse { get; set; } = "";
 
         protected abstract void GetGui();
 
@@ -157,15 +154,14 @@ namespace Facebook.Unity.Example
             return GUILayout.Button(label);
         }
 
-        /// <summary>Records the result as the menu's status and last response, and reports it.</summary>
+        /// <summary>Records the result as the menu's status, and reports it with its raw response.</summary>
         protected void HandleResult(IResult result)
         {
             if (result == null) Status = "Error - Null Response";
             else if (!string.IsNullOrEmpty(result.Error)) Status = "Error - " + result.Error;
-            else if (result.Cancelled) Status = "Cancelled";
             else Status = "Success";
-            LastResponse = result == null ? "" : result.RawResult ?? "";
-            FB.Report("result: " + Status + (LastResponse == "" ? "" : " " + LastResponse));
+            string raw = result == null ? "" : result.RawResult ?? "";
+            FB.Report("result: " + Status + (raw == "" ? "" : " " + raw));
         }
 
         protected void OnGUI()

@@ -15,39 +15,24 @@ namespace FyberPlugin
     public class AdResult
     {
         public AdStatus Status;
-        /// <summary>"CLOSE_FINISHED", "CLOSE_ABORTED" or "ERROR".</summary>
+        /// <summary>"CLOSE_FINISHED" or "CLOSE_ABORTED".</summary>
         public string Message;
-        public AdFormat Format;
     }
 
     public class Ad
     {
-        bool shown;
-
         internal Ad(AdFormat format) { Format = format; }
 
         public AdFormat Format { get; private set; }
 
-        /// <summary>Shows the ad; onFinished hears how it ended, on a later frame. An ad shows once.</summary>
+        /// <summary>Shows the ad; onFinished hears how it ended, on a later frame.</summary>
         public void Start(Action<AdResult> onFinished)
         {
-            var result = new AdResult { Format = Format };
-            if (shown)
-            {
-                result.Status = AdStatus.Error;
-                result.Message = "ERROR";
-                Fyber.Report("show " + Fyber.Name(Format) + " failed: this ad was already shown");
-            }
-            else
-            {
-                result.Status = AdStatus.OK;
-                result.Message = Fyber.Finish ? "CLOSE_FINISHED" : "CLOSE_ABORTED";
-                Fyber.Report("show " + Fyber.Name(Format));
-            }
-            shown = true;
+            var result = new AdResult { Status = AdStatus.OK, Message = Fyber.Finish ? "CLOSE_FINISHED" : "CLOSE_ABORTED" };
+            Fyber.Report("show " + Fyber.Name(Format));
             Fyber.Later(() =>
             {
-                if (result.Status == AdStatus.OK) Fyber.Report(Fyber.Name(Format) + " ended: " + result.Message);
+                Fyber.Report(Fyber.Name(Format) + " ended: " + result.Message);
                 if (onFinished != null) onFinished(result);
             });
         }

@@ -40,12 +40,11 @@ namespace GooglePlayGames
 
         public ILocalUser localUser { get { return this; } }
         public bool authenticated { get { return signedIn; } }
-        public string userName { get { return signedIn ? "Player" : ""; } }
 
         public void Authenticate(Action<bool> callback)
         {
             signedIn = true;
-            Report("signed in as " + userName);
+            Report("signed in as Player");
             if (callback != null) callback(true);
         }
 

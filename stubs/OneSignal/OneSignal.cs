@@ -7,7 +7,6 @@ using UnityEngine;
 
 public class OSNotificationPayload
 {
-    public string title;
     public string body;
     public Dictionary<string, object> additionalData;
 }

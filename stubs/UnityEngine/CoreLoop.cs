@@ -51,13 +51,6 @@ namespace UnityEngine
             inFrame = false;
         }
 
-        /// <summary>Runs frames until the given unscaled time has passed.</summary>
-        public static void Run(float seconds)
-        {
-            double end = Time.unscaledTimeAsDouble + seconds - 1e-6;
-            while (Time.unscaledTimeAsDouble < end) Step();
-        }
-
         /// <summary>Sends OnApplicationPause(paused) to every active and enabled MonoBehaviour.</summary>
         public static void SendApplicationPause(bool paused)
         {

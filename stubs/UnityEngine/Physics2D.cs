@@ -161,7 +161,6 @@ namespace UnityEngine
     {
         public Collider2D collider;
         public Vector2 point;
-        public float distance;
         public Transform transform => collider == null ? null : collider.transform;
         public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
@@ -446,7 +445,7 @@ namespace UnityEngine
             hitList.Sort((a, b) => a.best.CompareTo(b.best));
             int count = System.Math.Min(hitList.Count, results.Length);
             for (int i = 0; i < count; i++)
-                results[i] = new RaycastHit2D { collider = hitList[i], distance = hitList[i].best, point = origin + d * hitList[i].best };
+                results[i] = new RaycastHit2D { collider = hitList[i], point = origin + d * hitList[i].best };
             return count;
         }
 

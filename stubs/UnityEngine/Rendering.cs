@@ -59,12 +59,6 @@ namespace UnityEngine
         public void SetPixel(int x, int y, Color color) => px[Index(x, y)] = Opaque(color);
         public Color[] GetPixels() => (Color[])px.Clone();
 
-        public void SetPixels(Color[] colors)
-        {
-            if (colors.Length != px.Length) throw new UnityException("SetPixels: array size does not match the texture");
-            for (int i = 0; i < px.Length; i++) px[i] = Opaque(colors[i]);
-        }
-
         public Color32[] GetPixels32()
         {
             var a = new Color32[px.Length];
@@ -163,14 +157,13 @@ namespace UnityEngine
         public Rect rect { get; private set; }
         public Rect textureRect => rect;
         public Vector2 pivot { get; private set; }
-        public float pixelsPerUnit { get; private set; }
         public Vector4 border { get; private set; }
         Sprite() { }
 
         /// <summary>A sprite showing the rect of texture; pivot is relative (0..1) as in the engine.</summary>
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
         {
-            return new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit, name = "" };
+            return new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), name = "" };
         }
     }
 
@@ -213,17 +206,9 @@ namespace UnityEngine
         }
 
         public void SetPosition(int index, Vector3 position) => points[index] = position;
-        public Vector3 GetPosition(int index) => points[index];
 
         /// <summary>Sets the first min(positions.Length, positionCount) points.</summary>
         public void SetPositions(Vector3[] positions) => System.Array.Copy(positions, points, System.Math.Min(positions.Length, points.Length));
-
-        public int GetPositions(Vector3[] positions)
-        {
-            int n = System.Math.Min(positions.Length, points.Length);
-            System.Array.Copy(points, positions, n);
-            return n;
-        }
     }
 
     [RequireComponent(typeof(MeshRenderer))]

@@ -49,7 +49,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => System.Console.WriteLine("[log] " + message);
-        public static void LogWarning(object message) => System.Console.WriteLine("[log] " + message);
         public static void LogError(object message) => System.Console.WriteLine("[error] " + message);
     }
 
@@ -99,9 +98,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value) { values[key] = value; Save(); }
         public static void SetFloat(string key, float value) { values[key] = value; Save(); }
         public static void SetString(string key, string value) { values[key] = value ?? ""; Save(); }
-        public static bool HasKey(string key) => values.ContainsKey(key);
-        public static void DeleteKey(string key) { if (values.Remove(key)) Save(); }
-        public static void DeleteAll() { values.Clear(); Save(); }
 
         public static void Save()
         {
@@ -286,7 +282,6 @@ namespace UnityEngine
 
         public static Vector3 mousePosition => pos;
         public static bool GetMouseButtonDown(int button) => button == 0 && down;
-        public static bool GetMouseButton(int button) => button == 0 && held;
         public static bool GetMouseButtonUp(int button) => button == 0 && up;
 
         /// <summary>Host: the finger touches the screen at position (pixels from the bottom left).</summary>

@@ -14,7 +14,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> calls = new List<UnityAction>();
         public void AddListener(UnityAction call) => calls.Add(call);
-        public void RemoveListener(UnityAction call) => calls.Remove(call);
         public void RemoveAllListeners() => calls.Clear();
         public void Invoke() { foreach (var c in calls.ToArray()) c(); }
     }
@@ -23,7 +22,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) => calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => calls.Remove(call);
         public void RemoveAllListeners() => calls.Clear();
         public void Invoke(T0 arg0) { foreach (var c in calls.ToArray()) c(arg0); }
     }
@@ -72,7 +70,6 @@ namespace UnityEngine.UI
     public abstract class Graphic : MonoBehaviour
     {
         public Color color = Color.white;
-        public bool raycastTarget = true;
         public RectTransform rectTransform => transform as RectTransform;
     }
 
@@ -151,19 +148,18 @@ namespace UnityEngine.UI
             }
         }
 
-        /// <summary>Host: a tap. Flips the toggle (an on toggle in a group that disallows switching off
-        /// stays on); returns whether the tap reached it.</summary>
+        /// <summary>Host: a tap. Flips the toggle (an on toggle in a group stays on); returns whether
+        /// the tap reached it.</summary>
         public bool Press()
         {
             if (!Tappable) return false;
-            if (!(on && grp != null && !grp.allowSwitchOff)) isOn = !on;
+            if (!(on && grp != null)) isOn = !on;
             return true;
         }
     }
 
     public class ToggleGroup : MonoBehaviour
     {
-        public bool allowSwitchOff;
         readonly List<Toggle> toggles = new List<Toggle>();
 
         public void RegisterToggle(Toggle toggle) { if (!toggles.Contains(toggle)) toggles.Add(toggle); }
@@ -177,23 +173,7 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        public class SliderEvent : UnityEvent<float> { }
-        public SliderEvent onValueChanged = new SliderEvent();
-        public float minValue, maxValue = 1f;
-        float v;
-
-        /// <summary>Clamped to [minValue, maxValue]; a change fires onValueChanged.</summary>
-        public float value
-        {
-            get { return v; }
-            set
-            {
-                float n = Mathf.Clamp(value, minValue, maxValue);
-                if (n == v) return;
-                v = n;
-                onValueChanged.Invoke(v);
-            }
-        }
+        public float value { get; set; }
     }
 
     public class CanvasScaler : MonoBehaviour

@@ -19,15 +19,12 @@ namespace UnityEngine.Video
         internal static readonly List<VideoPlayer> live = new List<VideoPlayer>();
         VideoClip clipV;
         double t;
-        bool playing, paused;
+        bool playing;
 
         public bool playOnAwake = true;
         public VideoClip clip { get { return clipV; } set { clipV = value; t = 0; } }
-        public bool isPlaying => playing && !paused && isActiveAndEnabled;
-        public bool isPrepared => clipV != null;
+        public bool isPlaying => playing && isActiveAndEnabled;
         public ulong frameCount => clipV != null ? clipV.frameCount : 0;
-        public double length => clipV != null ? clipV.length : 0;
-        public double time { get { return t; } set { t = value < 0 ? 0 : value; } }
 
         public long frame
         {
@@ -35,9 +32,8 @@ namespace UnityEngine.Video
             set { t = clipV == null || clipV.frameRate <= 0 ? 0 : System.Math.Max(0, value) / clipV.frameRate; }
         }
 
-        public void Play() { playing = true; paused = false; }
-        public void Pause() { paused = true; }
-        public void Stop() { playing = paused = false; t = 0; }
+        public void Play() { playing = true; }
+        public void Stop() { playing = false; t = 0; }
 
         // Playback starts when the player goes live (playOnAwake) and stops when it stops being live.
         internal override void OnStateChanged(bool on)
