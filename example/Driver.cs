@@ -220,8 +220,7 @@ public class Driver
     }
 
     /// <summary>
-    /// Taps a Button or Toggle at its centre, or at an offset in pixels from it. A raycast filter
-    /// on the object is asked first; a tap it refuses passes through.
+    /// Presses a label drawn by the example menus' OnGUI; a label no menu draws is reported.
     /// </summary>
     void Press(string label)
     {
@@ -233,6 +232,11 @@ public class Driver
         }
     }
 
+    /// <summary>
+    /// Taps a Button or Toggle at its centre, or at an offset in pixels from it. A point outside
+    /// the object's rect misses; a raycast filter on the object is asked next, and a tap it refuses
+    /// passes through.
+    /// </summary>
     void Tap(string rest)
     {
         string[] words = rest.Split(' ');
