@@ -34,10 +34,11 @@ public class CollisionTests
         using (var play = Arena.Start())
         {
             var hits = new Collider2D[8];
-            var spot = play.Scene.Game.aiCharacters.Where(c => c.Alive).SelectMany(c => Enumerable.Range(1, c.edgeCollider.points.Length - 1).Select(i =>
+            var spot = play.Scene.Game.aiCharacters.Where(c => c.Alive).Select(c => (c, line: c.edgeCollider.points))
+                .SelectMany(x => Enumerable.Range(1, x.line.Length - 1).Select(i =>
             {
-                Vector2 a = c.edgeCollider.points[i - 1], b = c.edgeCollider.points[i];
-                return (c, mid: (a + b) / 2, across: new Vector2(b.y - a.y, a.x - b.x).normalized, length: Vector2.Distance(a, b));
+                Vector2 a = x.line[i - 1], b = x.line[i];
+                return (x.c, mid: (a + b) / 2, across: new Vector2(b.y - a.y, a.x - b.x).normalized, length: Vector2.Distance(a, b));
             })).First(t => t.length >= 6 && Vector2.Distance(t.c.Position, t.mid) > 6
                 && Physics2D.OverlapCircleNonAlloc(t.mid + t.across * 2.5f, 3.5f, hits, 1 << GameLayers.Tail.Value | 1 << GameLayers.Character.Value) == 1);
             int kills = spot.c.killCount;
