@@ -114,31 +114,50 @@ public class BotTests
             play.Run("wait 1.5");
             Assert.True(play.Scene.Player.Alive && bot.Alive, "the bot ran into the player");
 
-            // Out of view: paused, and still growing and laying their tails.
-            var paused = game.aiCharacters.Where(b => b.Alive && b.isPause).Select(b => (b, b.TailLength, b.GetTailLength())).ToArray();
-            play.Run("wait 3");
-            var still = paused.Where(p => p.b.Alive && p.b.isPause).ToArray();
-            Assert.True(still.Length > 3);
-            Assert.True(still.Sum(p => p.b.TailLength - p.Item2) > 0 && still.Sum(p => p.b.GetTailLength() - p.Item3) > 0, "paused bots neither grew nor laid tail");
+            // A dead bot comes back once a spot with no snake within its born radius turns up.
+            game.DieProgress(bot);
+            Assert.False(bot.Alive);
+            for (int i = 0; i < 40 && !bot.Alive; i++)
+            {
+                play.Run("wait 0.5");
+            }
+            Assert.True(bot.Alive);
 
-            // A dead bot comes back.
-            game.DieProgress(still[0].b);
-            Assert.False(still[0].b.Alive);
-            play.Run("wait 1.5");
-            Assert.True(still[0].b.Alive);
+            // Out of view, with a long player in a corner and the camera at its widest: paused, never inside the
+            // view, and still growing and laying their tails.
+            Character me = play.Scene.Player;
+            Arena.Put(play, new[] { new Vector2(-50, -50), new Vector2(50, 50), new Vector2(-50, 50), new Vector2(50, -50) }.First(Arena.Free));
+            game.SpawnCharacter(me.name, 0, me, me.transform.localPosition, 250, 0);
+            play.Run("wait 2");
+            var paused = game.aiCharacters.Where(b => b.Alive && b.isPause).Select(b => (b, b.TailLength, b.GetTailLength())).ToArray();
+            Camera view = FollowingCamera.Instance.GetComponent<Camera>();
+            float h = view.orthographicSize, w = h * Screen.width / Screen.height;
+            Assert.InRange(h, 22.4f, 22.5f);
+            // A paused bot's head moved into the view, about 35 from the player: the next check wakes it.
+            Vector2 inward = new Vector2(-Mathf.Sign(me.Position.x), -Mathf.Sign(me.Position.y));
+            paused[0].b.transform.localPosition = me.Position + new[] { new Vector2(30, 18), new Vector2(32, 10), new Vector2(28, 20) }
+                .Select(d => new Vector2(d.x * inward.x, d.y * inward.y)).First(d => Arena.Free(me.Position + d));
+            for (int frame = 0; frame < 180; frame++)
+            {
+                play.Driver.Frame();
+                Assert.DoesNotContain(game.aiCharacters, b => b.Alive && b.isPause && Mathf.Abs(b.Position.x - view.transform.position.x) < w && Mathf.Abs(b.Position.y - view.transform.position.y) < h);
+            }
+            var still = paused.Where(p => p.b.Alive && p.b.isPause).ToArray();
+            Assert.True(still.Length > 1);
+            Assert.True(still.Sum(p => p.b.TailLength - p.Item2) > 0 && still.Sum(p => p.b.GetTailLength() - p.Item3) > 0, "paused bots neither grew nor laid tail");
         }
 
         // A new player: bots evade them for a while, and bots just out of view are cleared.
         using (var play = Arena.Start(null))
         {
             Assert.True(play.Scene.Game.IsEvade);
-            // Past the far end of a bot's tail: its head beyond the view's half diagonal, its tail closer.
+            // Ahead of a bot's head, away from its tail: the head alone within reach, past the view's half diagonal + 5.
             float edge = FollowingCamera.Instance.GetEdgeDistance();
             var (bot, spot) = play.Scene.Game.aiCharacters.Where(b => b.Alive)
                 .Select(b => (b, far: b.edgeCollider.points.OrderBy(p => (p - b.Position).sqrMagnitude).Last() - b.Position))
                 .Where(x => x.far.magnitude > 6)
-                .Select(x => (x.b, x.b.Position + x.far.normalized * (edge + 1)))
-                .First(x => x.Item2.magnitude < 40 && Arena.Free(x.Item2));
+                .Select(x => (x.b, x.b.Position - x.far.normalized * (edge + 6)))
+                .First(x => Mathf.Abs(x.Item2.x) < 55 && Mathf.Abs(x.Item2.y) < 55 && Arena.Free(x.Item2));
             Arena.Put(play, spot);
             play.Run("wait 0.5");
             Assert.False(bot.Alive);

@@ -9,9 +9,10 @@ public class CollisionTests
         return "swipe " + (d.x > .5f ? "right" : d.x < -.5f ? "left" : d.y > 0 ? "up" : "down");
     }
 
-    static int PelletsOnField()
+    /// <summary>Pellets within r of a point: the pool may take back far ones to lay new ones, so the field's count can stay.</summary>
+    static int PelletsAround(Vector2 at, float r)
     {
-        return CollectiblePool.Instance.GetComponentsInChildren<Collectible>().Count(c => c.transform.position.x > -900);
+        return CollectiblePool.Instance.GetComponentsInChildren<Collectible>().Count(c => Vector2.Distance(c.transform.position, at) < r);
     }
 
     /// <summary>
@@ -57,7 +58,9 @@ public class CollisionTests
         {
             AICharacter bot = Arena.Lonely(play);
             Vector2[] line = bot.edgeCollider.points;
-            int pellets = PelletsOnField(), drops = Enumerable.Range(1, line.Length - 1).Sum(i => Mathf.Max(1, (int)(Vector2.Distance(line[i - 1], line[i]) / 2)));
+            Vector2 at = bot.Position;
+            float r = line.Max(p => Vector2.Distance(p, at)) + 1;
+            int pellets = PelletsAround(at, r), drops = Enumerable.Range(1, line.Length - 1).Sum(i => Mathf.Max(1, (int)(Vector2.Distance(line[i - 1], line[i]) / 2)));
             HeadOn(play, bot, 10);
             play.Run("wait 0.3");
             Assert.False(bot.Alive);
@@ -65,7 +68,7 @@ public class CollisionTests
             Assert.Equal(1, play.Scene.Player.killCount);
             Assert.Equal("You smashed ", Notifier.instance.firstMessageText.text);
             Assert.Contains(bot.name, Notifier.instance.secondMessageText.text);
-            Assert.True(PelletsOnField() - pellets >= drops / 2, "no pellets dropped");
+            Assert.True(PelletsAround(at, r) - pellets >= drops / 2, "no pellets dropped");
         }
     }
 

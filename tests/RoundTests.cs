@@ -147,7 +147,8 @@ public class RoundTests
                         Vector2 a = line[i - 1], b = line[i];
                         Assert.True(a.x == b.x || a.y == b.y, "tail segment not axis-aligned");
                     }
-                    Assert.True(line.Length <= 3);
+                    // Only the oldest segment is cut: without it the tail is shorter than its length.
+                    Assert.True(Enumerable.Range(2, line.Length - 2).Sum(k => Vector2.Distance(line[k - 1], line[k])) < player.GetTailLength() - .01f);
                 }
             }
         }

@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 
 public class SettingsTests
@@ -15,6 +16,8 @@ public class SettingsTests
             look = SkinTests.Go(play, "tap Canvas/Settings/rightController/selectButton", "look");
             Assert.Contains("rightController/buttonLabel: Selected", look);
             Assert.Contains("button Canvas/Settings/leftController/selectButton", look);
+            SettingsScreen settings = play.Scene.Screens.settingsScreen;
+            Assert.Equal(new[] { false, false, true }, new[] { settings.leftController, settings.dynamicController, settings.rightController }.Select(i => i.hover.enabled));
             Assert.Contains("\"SelectedController\": 0", play.PrefsFile);
             Assert.Contains("[screen] Menu", SkinTests.Go(play, "tap Canvas/Settings/closeButton"));
             Assert.Contains("[screen] Game", SkinTests.Go(play, "tap Canvas/Menu/modeSelector/Classic/button", "tap Canvas/StartOffer/CloseButton"));
