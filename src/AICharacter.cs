@@ -623,6 +623,8 @@ public class AICharacter : Character
                 {
                     ChooseDirection(UnitDirection.Left);
                 }
+
+                return;
             }
         }
 

@@ -45,6 +45,6 @@ public class BoostButton : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
 
     void OnDisable()
     {
-        isTouching = true;
+        isTouching = false;
     }
 }

@@ -88,7 +88,8 @@ public class CaptureScreenshot : MonoBehaviour
     }
 
     /// <summary>
-    /// Captures a centred 4:5 crop of the full screen height and blends the logo into it.
+    /// Captures a centred 4:5 crop of the full screen height, or of the full width on a screen
+    /// narrower than 4:5, and blends the logo into it.
     /// </summary>
     public IEnumerator TakeScreenshotWithLogoCoroutine()
     {
@@ -105,10 +106,15 @@ public class CaptureScreenshot : MonoBehaviour
         // The height is divided before multiplying, so the width is rounded down. For example, a
         // height of 1920 gives 384 * 4 = 1536.
         int width = height / 5 * 4;
+        if (width > Screen.width)
+        {
+            width = Screen.width;
+            height = width / 4 * 5;
+        }
         int gap = (Screen.width - width) / 2;
 
         screenshotWithLogoTexture = new Texture2D(width,height, TextureFormat.RGB24, false);
-        screenshotWithLogoTexture.ReadPixels(new Rect(gap, 0, width, height), 0, 0);
+        screenshotWithLogoTexture.ReadPixels(new Rect(gap, (Screen.height - height) / 2, width, height), 0, 0);
         
         int i;
         int j;
@@ -210,6 +216,10 @@ public class CaptureScreenshot : MonoBehaviour
         Texture2D current = new Texture2D(width, height, TextureFormat.ARGB32, true);
         current.Resize(width, height);
         current.ReadPixels( rect, 0, 0, true);
+        // Frees the scaling target and gives rendering back to the screen.
+        RenderTexture target = RenderTexture.active;
+        RenderTexture.active = null;
+        target.Release();
         return current;
     }
     

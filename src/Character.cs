@@ -212,6 +212,8 @@ public class Character : MonoBehaviour
         {
             if (rank == 0 && !crownChange)
             {
+                // A hide still pending from a short drop in rank must not take the crown away.
+                CancelInvoke("DisappearCrown");
                 crownChange = true;
                 Crown.gameObject.SetActive(true);
                 Crown.Play("CrownAppearanceAnim");

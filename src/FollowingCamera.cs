@@ -91,9 +91,9 @@ public class FollowingCamera : MonoBehaviour
 		}
 		else
 		{
-			// A second camera removes itself, but the rest of Awake still runs on it and
-			// overwrites the shared static camera.
+			// A second camera removes itself and leaves the shared static camera as it is.
 			Destroy(this.gameObject);
+			return;
 		}
 		_transform = transform;
 		cam = GetComponent<Camera>();

@@ -24,6 +24,7 @@ public class GameScreen : UIScreen
 	RectTransform ssButtonRect;
 	Vector2 startingPos;
 	Vector2 endPos;
+	Coroutine buttonMove;
 
 	public GameObject boostButton;
 
@@ -90,8 +91,13 @@ public class GameScreen : UIScreen
 
 		selectedController.SetActive(true);
 
-		// After 5 s the button slides in over 0.3 s, stays 5 s, then slides back.
-		StartCoroutine(WaitForButtonMove(endPos, .3f));
+		// After 5 s the button slides in over 0.3 s, stays 5 s, then slides back. A cycle left from
+		// an earlier show is stopped first.
+		if (buttonMove != null)
+		{
+			StopCoroutine(buttonMove);
+		}
+		buttonMove = StartCoroutine(WaitForButtonMove(endPos, .3f));
 	}
 
 	IEnumerator WaitForButtonMove(Vector2 end, float seconds)

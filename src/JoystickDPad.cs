@@ -60,7 +60,7 @@ public class JoystickDPad : MonoBehaviour, IPointerEnterHandler, IPointerExitHan
 
 	void OnDisable(){
 		pointerId = -1;
-		direction = DPadDirection.None;
+		ChangeDirection (DPadDirection.None);
 	}
 
 	private void SetCenterPosition(){
@@ -128,7 +128,7 @@ public class JoystickDPad : MonoBehaviour, IPointerEnterHandler, IPointerExitHan
 	{
 
 		//set the state of the joystick to free
-		if (!eventData.dragging) {
+		if (!eventData.dragging && eventData.pointerId == pointerId) {
 			pointerId = -1;
 			ChangeDirection (DPadDirection.None);
 

@@ -67,6 +67,8 @@ public class ModeButton : MonoBehaviour
         // Jumps to the end of the clip and then stops the animator, which freezes the button on
         // its final frame.
         buttonAnim.Play("Play", 0, 1f);
+        // Applies that frame now, since a disabled animator no longer evaluates.
+        buttonAnim.Update(0f);
         buttonAnim.enabled = false;
     }
 }

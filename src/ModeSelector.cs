@@ -152,11 +152,12 @@ public class ModeSelector : MonoBehaviour, IDragHandler, IBeginDragHandler, IEnd
         }
         else if (center == 3)
         {
-            modeButtons[4].transform.SetAsLastSibling();
             for (int l = 0, k = modeButtons.Length; l < 4; l++)
             {
                 modeButtons[l].transform.SetAsLastSibling();
             }
+            modeButtons[4].transform.SetAsLastSibling();
+            modeButtons[3].transform.SetAsLastSibling();
         }
         else if (center == modeButtons.Length - 1)
         {

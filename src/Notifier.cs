@@ -25,10 +25,10 @@ public class Notifier : MonoBehaviour
     public Sprite smashSprite;
     public Sprite crashSprite;
     /// <summary>
-    /// The name is wrapped in quotes and TextMeshPro rich-text color tags, so it only renders red
-    /// in the TextMeshProUGUI field, not in the legacy Text one.
+    /// The name is wrapped in quotes and an unquoted rich-text color tag, which the legacy Text
+    /// field that shows it renders red.
     /// </summary>
-    string characterNameTemplate = "\"<color=\"red\">{0}</color>\"";
+    string characterNameTemplate = "\"<color=red>{0}</color>\"";
     string killMessageTemplate = "You won +{0} points for killing '{1}'!";
 
     bool showing;

@@ -275,9 +275,8 @@ public class PlayerCharacter : Character
         while (delay > 0f)
         {
             DangerzoneNotifier.Instance.ShowMessage(DangerzoneNotifier.MessageType.DangerZone, delay);
-            // The countdown drops by a fixed 0.016 per frame, not by real time. At 60 fps that is
-            // about 1 unit per second; at 30 fps the countdown takes about twice as long.
-            delay -= 0.016f;
+            // The countdown drops by the frame's time, so it lasts the timer's seconds at any frame rate.
+            delay -= Time.deltaTime;
             yield return null;
         }
 

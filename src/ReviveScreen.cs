@@ -21,6 +21,7 @@ public class ReviveScreen : UIScreen
 	public GameObject OfferExpiredText;
 
 	float m_WaitTime;
+	Coroutine dismissRoutine;
 
 	const string CLOSE_OFFER_TEXT = "No, thanks";
 	const string CLOSE_EXPIRED_TEXT = "Close";
@@ -62,6 +63,8 @@ public class ReviveScreen : UIScreen
 			{
 				DataManager.RewardedAdCount += 1;
 				AnalyticManager.SetRewardedFirebaseAnalyticUserProperty(DataManager.RewardedAdCount);
+				// The offer no longer runs out while the ad plays; its result ends the screen.
+				StopCoroutine(dismissRoutine);
 				AdManager.Instance.ShowRewardedAd(AdManager.RewardedAdFrom.Revive);
 			}
 			else
@@ -128,7 +131,7 @@ public class ReviveScreen : UIScreen
 		PanelAnim.Play("Show", 0, 0);
 
 		// Each show starts its own countdown coroutine.
-		StartCoroutine(WaitForDismiss());
+		dismissRoutine = StartCoroutine(WaitForDismiss());
 	}
 
 	void AdManager_OnRewardedAdResult(AdManager.RewardedAdFrom from, FyberPlugin.AdStatus status, AdManager.RewardedVideoResult result)

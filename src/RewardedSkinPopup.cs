@@ -91,11 +91,11 @@ public class RewardedSkinPopup : MonoBehaviour
         // set status in OnEnable method
         canShowRewardedAd = CanShowRewardedAd();
 
-        // The stored countdown is a UtcNow string parsed with the current culture, so a culture
-        // change between saving and reading can break the parse.
+        // The stored countdown is a UtcNow string written and parsed in the invariant culture, so
+        // a culture change between saving and reading keeps the parse.
         if (RewardedSkinCountdown != "None")
         {
-            tempDate = System.Convert.ToDateTime(RewardedSkinCountdown);
+            tempDate = System.Convert.ToDateTime(RewardedSkinCountdown, System.Globalization.CultureInfo.InvariantCulture);
 
             CountdownMessage.SetActive(true);
             NoVideoMessage.SetActive(false);
@@ -169,7 +169,7 @@ public class RewardedSkinPopup : MonoBehaviour
         {
             // The countdown ends watchAgainHourLimit hours after the first ad of the window. For
             // example, a start at 10:00 with a 4 hour limit unlocks again at 14:00.
-            if (System.DateTime.Compare(System.Convert.ToDateTime(RewardedSkinCountdown).AddHours(timeLimit), System.DateTime.UtcNow) > 0)
+            if (System.DateTime.Compare(System.Convert.ToDateTime(RewardedSkinCountdown, System.Globalization.CultureInfo.InvariantCulture).AddHours(timeLimit), System.DateTime.UtcNow) > 0)
             {
                 // The remaining span is turned into a DateTime only for formatting, so spans of 24
                 // hours or more lose their day part.
@@ -228,7 +228,7 @@ public class RewardedSkinPopup : MonoBehaviour
         // counter.
         if (RewardedSkinCountdown.Equals("None"))
         {
-            RewardedSkinCountdown = System.DateTime.UtcNow.ToString();
+            RewardedSkinCountdown = System.DateTime.UtcNow.ToString(System.Globalization.CultureInfo.InvariantCulture);
         }
         RewardedSkinCounter++;
     }
@@ -264,7 +264,7 @@ public class RewardedSkinPopup : MonoBehaviour
         // until it expires.
         if (!RewardedSkinCountdown.Equals("None"))
         {
-            tempDate = System.Convert.ToDateTime(RewardedSkinCountdown);
+            tempDate = System.Convert.ToDateTime(RewardedSkinCountdown, System.Globalization.CultureInfo.InvariantCulture);
 
             CountdownMessage.SetActive(true);
             NoVideoMessage.SetActive(false);

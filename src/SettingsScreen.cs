@@ -78,8 +78,7 @@ public class SettingsScreen : UIScreen
 
 	void Start()
 	{
-		// Subscribed in Start and never removed, so each SettingsScreen instance keeps a reference
-		// held by the static event.
+		// Subscribed in Start and removed in OnDestroy, so the static event holds no destroyed screen.
 		SettingsControllerItem.OnItemSelected += SelectController;
 		closeButton.onClick.AddListener(() =>
 		{
@@ -87,6 +86,11 @@ public class SettingsScreen : UIScreen
 			AnalyticManager.LogUI_ButtonEvent("ControlPopup", "Close", new AnalyticExtra("ControlType", GameManager.Instance.SelectedController.ToString()));
 			UIScreenController.Instance.OpenMenu();
 		});
+	}
+
+	void OnDestroy()
+	{
+		SettingsControllerItem.OnItemSelected -= SelectController;
 	}
 
 	public override void ShowScreen()

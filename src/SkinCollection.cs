@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using TMPro;
 using UnityEngine.UI;
@@ -222,17 +223,18 @@ public class SkinCollection : MonoBehaviour {
     }
 
     /// <summary>
-    /// Counts a play day at most once per UTC date; the count is increased, never reset, here.
+    /// Counts a play day at most once per UTC date; a day skipped starts the count again at 1.
     /// </summary>
     public void DailyPlayCalculation () {
 
         // "None" marks no stored date, so the first call stores today and does not count it.
         if (DataManager.LastDailyPlayDate == "None") {
-            DataManager.LastDailyPlayDate = DateTime.UtcNow.ToString ();
+            DataManager.LastDailyPlayDate = DateTime.UtcNow.ToString (CultureInfo.InvariantCulture);
         }
-        if (DateTime.UtcNow.Date > Convert.ToDateTime (DataManager.LastDailyPlayDate).Date) {
-            DataManager.ConsecutiveDailyPlay++;
-            DataManager.LastDailyPlayDate = DateTime.UtcNow.ToString ();
+        DateTime lastDate = Convert.ToDateTime (DataManager.LastDailyPlayDate, CultureInfo.InvariantCulture).Date;
+        if (DateTime.UtcNow.Date > lastDate) {
+            DataManager.ConsecutiveDailyPlay = DateTime.UtcNow.Date == lastDate.AddDays (1) ? DataManager.ConsecutiveDailyPlay + 1 : 1;
+            DataManager.LastDailyPlayDate = DateTime.UtcNow.ToString (CultureInfo.InvariantCulture);
         }
 
     }

@@ -11,12 +11,17 @@ public class SkinsScreen : UIScreen
     Image[] lines;
 
     /// <summary>
-    /// Subscribed in Awake and never removed, so the handler stays attached for the object's
-    /// lifetime.
+    /// Subscribed in Awake and removed in OnDestroy, so the handler stays attached for the object's
+    /// lifetime only.
     /// </summary>
     void Awake()
     {
         SkinPage.onPageSelected += Handle_SelectedPage;
+    }
+
+    void OnDestroy()
+    {
+        SkinPage.onPageSelected -= Handle_SelectedPage;
     }
 
     void Start()

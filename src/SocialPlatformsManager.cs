@@ -65,19 +65,19 @@ public class SocialPlatformsManager : MonoBehaviour {
 
     public void SendLongestSnix(int score, Action<bool> callback = null) {
         if (IsAuthenticated) {
-            Social.ReportScore(score, leaderboardLongestSnix, (bool sended) => { });
+            Social.ReportScore(score, leaderboardLongestSnix, (bool sended) => { if (callback != null) callback(sended); });
         }
     }
 
     public void SendBestSurviveTime(int surviveTime, Action<bool> callback = null) {
         if (IsAuthenticated) {
-            Social.ReportScore(surviveTime, leaderboardSurvivalTime, (bool sended) => { });
+            Social.ReportScore(surviveTime, leaderboardSurvivalTime, (bool sended) => { if (callback != null) callback(sended); });
         }
     }
 
     public void SendBestKillCount(int killCount, Action<bool> callback = null) {
         if (IsAuthenticated) {
-            Social.ReportScore(killCount, leaderboardKills, (bool sended) => { });
+            Social.ReportScore(killCount, leaderboardKills, (bool sended) => { if (callback != null) callback(sended); });
         }
     }
 

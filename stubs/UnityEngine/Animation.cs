@@ -18,6 +18,9 @@ namespace UnityEngine
 
         public void SetFloat(string name, float value) { }
 
+        /// <summary>Advances the state by deltaTime seconds at once.</summary>
+        public void Update(float deltaTime) { normalizedTime += deltaTime; }
+
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo((float)normalizedTime);
 
         internal override void OnStateChanged(bool on)

@@ -247,6 +247,12 @@ namespace UnityEngine
             Engine.invokes.Add(new Engine.InvokeTimer { target = this, method = m, due = Time.timeAsDouble + time, frame = Time.frameCount });
         }
 
+        /// <summary>Drops this behaviour's pending Invoke calls of methodName.</summary>
+        public void CancelInvoke(string methodName)
+        {
+            Engine.invokes.RemoveAll(t => ReferenceEquals(t.target, this) && t.method.Name == methodName);
+        }
+
         public static void print(object message) => System.Console.WriteLine("[log] " + message);
     }
 

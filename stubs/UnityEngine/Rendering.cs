@@ -101,6 +101,9 @@ namespace UnityEngine
         public static RenderTexture active { get; set; }
 
         public RenderTexture(int width, int height, int depth) { Allocate(width, height); }
+
+        /// <summary>The pixels are managed memory here, so there is nothing to free.</summary>
+        public void Release() { }
     }
 
     public static class Graphics
