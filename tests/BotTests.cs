@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -113,6 +115,15 @@ public class BotTests
             Arena.Pellets(bot.Position, ahead * 5, ahead);
             play.Run("wait 1.5");
             Assert.True(play.Scene.Player.Alive && bot.Alive, "the bot ran into the player");
+
+            // A decision straight back against the bot's heading becomes one turn to the side, not that turn and
+            // then the reversal.
+            var flags = BindingFlags.Instance | BindingFlags.NonPublic;
+            typeof(Character).GetField("lastAddedDirection", flags).SetValue(bot, UnitDirection.Up);
+            var queue = (List<UnitDirection>)typeof(Character).GetField("directions", flags).GetValue(bot);
+            queue.Clear();
+            typeof(AICharacter).GetMethod("ChooseDirectionFromVector2", flags).Invoke(bot, new object[] { new Vector2(.2f, -1) });
+            Assert.Equal(new[] { UnitDirection.Right }, queue);
 
             // A dead bot comes back once a spot with no snake within its born radius turns up.
             game.DieProgress(bot);

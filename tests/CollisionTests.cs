@@ -120,10 +120,11 @@ public class CollisionTests
             Assert.True(me.Alive);
             Assert.False(notifier.WarningPopup.activeSelf);
 
+            // The countdown lasts its 3 seconds.
             Arena.Put(play, new Vector2(75, y));
-            play.Run("wait 3");
+            play.Run("wait 2.95");
             Assert.True(me.Alive);
-            Assert.Contains("Death Stats=Outside", play.Run("wait 0.2"));
+            Assert.Contains("Death Stats=Outside", play.Run("wait 0.1"));
             Assert.False(me.Alive);
         }
     }

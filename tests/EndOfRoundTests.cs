@@ -89,6 +89,23 @@ public class EndOfRoundTests
                 Assert.DoesNotContain("TotalReviveCount", play.PrefsFile);
             }
         }
+        // Watch tapped on the countdown's last frame: the offer waits for the ad, which revives.
+        using (var play = Arena.Start())
+        {
+            Die(play);
+            var revive = play.Scene.Screens.reviveScreen;
+            for (int frame = 0; frame < 300 && revive.WaitText.text != "tap in 1 seconds"; frame++)
+            {
+                play.Driver.Frame();
+            }
+            for (int frame = 0; frame < 59; frame++)
+            {
+                play.Driver.Frame();
+            }
+            play.Run("tap Canvas/Revive/WatchButton", "wait 0.1");
+            Assert.Equal(UIScreenType.Game, UIScreenController.Instance.CurrentScreenType);
+            Assert.True(play.Scene.Player.Alive);
+        }
     }
 
     [Fact]
@@ -209,6 +226,22 @@ public class EndOfRoundTests
             Assert.Contains(" 864x1080", shared);
             Assert.Contains("[screen] Menu", play.Run("tap Canvas/Screenshot/closeButton"));
             Assert.False(play.Scene.Game.screenshotTaken);
+
+            // A portrait screen narrower than 4:5 gives a shot of its full width.
+            Screen.width = 1080;
+            Screen.height = 1920;
+            try
+            {
+                CaptureScreenshot.instance.TakeScreenshotWithLogo();
+                play.Run("wait 0.1");
+                shot = CaptureScreenshot.instance.ScreenshotWithLogoTexture;
+                Assert.Equal((1080, 1350), (shot.width, shot.height));
+            }
+            finally
+            {
+                Screen.width = 1920;
+                Screen.height = 1080;
+            }
         }
     }
 }

@@ -3,7 +3,12 @@ using Xunit;
 public class LaunchTests
 {
     // Written the way the game writes it, so it reads back in any culture.
-    static readonly string Yesterday = System.DateTime.UtcNow.AddDays(-1).ToString();
+    static readonly string Yesterday = Day(-1);
+
+    static string Day(int offset)
+    {
+        return System.DateTime.UtcNow.AddDays(offset).ToString(System.Globalization.CultureInfo.InvariantCulture);
+    }
 
     [Fact]
     public void NewPlayerSeesFirstScreenAndReturningPlayerTheMenu()
@@ -43,6 +48,12 @@ public class LaunchTests
             Assert.Equal(7, Utils.instance.SessionCount);
             Assert.Equal(2, DataManager.ConsecutiveDailyPlay);
             Assert.Contains("\"ConsecutiveDailyPlay\": 2", play.PrefsFile);
+        }
+        // A day skipped starts the streak again.
+        using (var play = new Play("{\"ConsecutiveDailyPlay\": 4, \"LastDailyPlayDate\": \"" + Day(-3) + "\"}"))
+        {
+            play.Run("wait 0.2");
+            Assert.Equal(1, DataManager.ConsecutiveDailyPlay);
         }
     }
 

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 public class RoundTests
@@ -54,6 +56,23 @@ public class RoundTests
                 Assert.Equal(UnitDirection.Right, play.Scene.Player.UnitDirection);
                 Assert.True(play.Scene.Player.Position.x > start.x + 1);
                 Assert.DoesNotContain("TO START", play.Run("look"));
+                if (controller == 2)
+                {
+                    // A second finger that crosses the pad without dragging leaves the first finger's hold alone.
+                    var dpad = pad.GetComponentInChildren<JoystickDPad>();
+                    var centre = (Vector2)typeof(JoystickDPad).GetField("centerPos", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dpad);
+                    var first = new PointerEventData(null) { pointerId = 0, position = centre };
+                    dpad.OnPointerEnter(first);
+                    first.dragging = true;
+                    first.position = centre + Vector2.up * 150;
+                    dpad.OnDrag(first);
+                    var second = new PointerEventData(null) { pointerId = 1, position = centre };
+                    dpad.OnPointerEnter(second);
+                    dpad.OnPointerExit(second);
+                    Assert.Equal(0, dpad.PointerId);
+                    play.Run("wait 0.3");
+                    Assert.Equal(UnitDirection.Up, play.Scene.Player.UnitDirection);
+                }
                 if (controller == 1)
                 {
                     play.Run("swipe down", "wait 0.3");
@@ -91,6 +110,13 @@ public class RoundTests
             play.Run("wait 0.02");
             Assert.Equal(5 + 0.02f * length * 1.5f, Speed(play), 3);
             play.Run("boost off");
+            length = player.TailLength;
+            play.Run("wait 0.02");
+            Assert.Equal(5 + 0.02f * length, Speed(play), 3);
+            // A boost button that goes away while held lets go of the boost.
+            play.Run("boost on");
+            play.Scene.Boost.gameObject.SetActive(false);
+            play.Run("wait 0.02");
             length = player.TailLength;
             play.Run("wait 0.02");
             Assert.Equal(5 + 0.02f * length, Speed(play), 3);
@@ -203,6 +229,10 @@ public class RoundTests
         using (var play = Round())
         {
             var player = play.Scene.Player;
+            // A second camera removes itself and leaves the zoom on the scene's camera.
+            var second = new GameObject("Camera 2");
+            second.AddComponent<Camera>();
+            second.AddComponent<FollowingCamera>();
             play.Run("boost on", "dpad up", "wait 0.02");
             Assert.Equal(5.2f, Speed(play), 3);
             play.Run("boost off");

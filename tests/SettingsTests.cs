@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using Xunit;
 
 public class SettingsTests
@@ -24,6 +25,13 @@ public class SettingsTests
             GameScreen game = play.Scene.Screens.gameScreen;
             Assert.True(game.dpadRight.activeSelf);
             Assert.False(game.dpadLeft.activeSelf || game.dpadDynamic.activeSelf);
+        }
+        // The screen of the scene before is gone, and so is its handler.
+        using (var play = new Play(Back))
+        {
+            SkinTests.Go(play, "wait 0.2", "tap Canvas/Menu/settingsButton");
+            var selected = (System.Delegate)typeof(SettingsControllerItem).GetField("OnItemSelected", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            Assert.Single(selected.GetInvocationList());
         }
     }
 

@@ -65,6 +65,12 @@ public class SkinTests
             Assert.Contains("watchAdPanel/watchAdLabel: Watch Videos", look);
             Assert.Contains("[screen] Menu", Go(play, "tap Canvas/Skins/closeButton"));
         }
+        // The screen of the scene before is gone, and so is its handler.
+        using (var play = new Play(Back + "}"))
+        {
+            Go(play, "wait 0.2", "tap Canvas/Menu/skinsButton");
+            Assert.Single(SkinPage.onPageSelected.GetInvocationList());
+        }
     }
 
     [Fact]
