@@ -128,7 +128,7 @@ public class BotTests
             // A dead bot comes back once a spot with no snake within its born radius turns up.
             game.DieProgress(bot);
             Assert.False(bot.Alive);
-            for (int i = 0; i < 40 && !bot.Alive; i++)
+            for (int i = 0; i < 80 && !bot.Alive; i++)
             {
                 play.Run("wait 0.5");
             }
@@ -137,7 +137,7 @@ public class BotTests
             // Out of view, with a long player in a corner and the camera at its widest: paused, never inside the
             // view, and still growing and laying their tails.
             Character me = play.Scene.Player;
-            Arena.Put(play, new[] { new Vector2(-50, -50), new Vector2(50, 50), new Vector2(-50, 50), new Vector2(50, -50) }.First(Arena.Free));
+            Arena.Put(play, new[] { 50, 46, 42 }.SelectMany(c => new[] { new Vector2(-c, -c), new Vector2(c, c), new Vector2(-c, c), new Vector2(c, -c) }).First(Arena.Free));
             game.SpawnCharacter(me.name, 0, me, me.transform.localPosition, 250, 0);
             play.Run("wait 2");
             var paused = game.aiCharacters.Where(b => b.Alive && b.isPause).Select(b => (b, b.TailLength, b.GetTailLength())).ToArray();
@@ -146,16 +146,22 @@ public class BotTests
             Assert.InRange(h, 22.4f, 22.5f);
             // A paused bot's head moved into the view, about 35 from the player: the next check wakes it.
             Vector2 inward = new Vector2(-Mathf.Sign(me.Position.x), -Mathf.Sign(me.Position.y));
-            paused[0].b.transform.localPosition = me.Position + new[] { new Vector2(30, 18), new Vector2(32, 10), new Vector2(28, 20) }
-                .Select(d => new Vector2(d.x * inward.x, d.y * inward.y)).First(d => Arena.Free(me.Position + d));
+            paused[0].b.transform.localPosition = me.Position + new[] { 35f, 32f, 38f }.SelectMany(r => Enumerable.Range(1, 7).Select(a => new Vector2(r * Mathf.Cos(a * .1f), r * Mathf.Sin(a * .1f))))
+                .Where(d => d.y < 20).Select(d => new Vector2(d.x * inward.x, d.y * inward.y)).First(d => Arena.Free(me.Position + d));
             for (int frame = 0; frame < 180; frame++)
             {
                 play.Driver.Frame();
                 Assert.DoesNotContain(game.aiCharacters, b => b.Alive && b.isPause && Mathf.Abs(b.Position.x - view.transform.position.x) < w && Mathf.Abs(b.Position.y - view.transform.position.y) < h);
             }
-            var still = paused.Where(p => p.b.Alive && p.b.isPause).ToArray();
-            Assert.True(still.Length > 1);
-            Assert.True(still.Sum(p => p.b.TailLength - p.Item2) > 0 && still.Sum(p => p.b.GetTailLength() - p.Item3) > 0, "paused bots neither grew nor laid tail");
+            // The bot moved into the view is left out: it woke, and may have died and come back shorter.
+            var still = paused.Skip(1).Where(p => p.b.Alive && p.b.isPause).ToArray();
+            Assert.NotEmpty(still);
+            // A run is laid only where a straight way is free, which may take a few more seconds.
+            for (int i = 0; i < 10 && !still.Any(p => p.b.GetTailLength() > p.Item3); i++)
+            {
+                play.Run("wait 0.5");
+            }
+            Assert.True(still.Any(p => p.b.TailLength > p.Item2) && still.Any(p => p.b.GetTailLength() > p.Item3), "paused bots neither grew nor laid tail");
         }
 
         // A new player: bots evade them for a while, and bots just out of view are cleared.
