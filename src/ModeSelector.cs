@@ -152,7 +152,7 @@ public class ModeSelector : MonoBehaviour, IDragHandler, IBeginDragHandler, IEnd
         }
         else if (center == 3)
         {
-            for (int l = 0, k = modeButtons.Length; l < 4; l++)
+            for (int l = 0, k = modeButtons.Length; l < 3; l++)
             {
                 modeButtons[l].transform.SetAsLastSibling();
             }
