@@ -11,7 +11,7 @@ namespace Facebook.Unity.Example
             {
                 // Set before the call, so it reflects the click, not a confirmed log.
                 this.Status = "Logged FB.AppEvent";
-                string logEvent = AppEventName.AchievementUnlocked;
+                string logEvent = AppEventName.UnlockedAchievement;
                 // A null value logs the event without a numeric amount.
                 float? val = null;
                 var parameters = new Dictionary<string, object>() { { AppEventParameterName.Description, "Clicked 'Log AppEvent' button" } };
