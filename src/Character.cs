@@ -287,26 +287,26 @@ public class Character : MonoBehaviour
             localPosition.x += moveDirection.x / 3f;
             localPosition.y += moveDirection.y / 3f;
 
-            // Only layer 12 is searched, and at most 10 hits fit in the buffer, so extra pellets
-            // in range wait for a later frame.
-            int count = Physics2D.OverlapCircleNonAlloc(localPosition, 3 * scale, collectibles, 1 << 12);
+            // Only the Collectible layer is searched, and at most 10 hits fit in the buffer, so extra
+            // pellets in range wait for a later frame.
+            int count = Physics2D.OverlapCircleNonAlloc(localPosition, 3 * scale, collectibles, 1 << GameLayers.Collectible.Value);
             if (count > 0)
             {
-                Collectible _tempCollectible;
+                Collectible collectible;
                 float magnitude = body2D.velocity.magnitude;
                 for (int i = 0; i < count; i++)
                 {
-                    _tempCollectible = collectibles[i].GetComponent<Collectible>();
+                    collectible = collectibles[i].GetComponent<Collectible>();
                     // Pellets farther than 0.75 × scale are pulled toward the head at twice its
                     // speed; only closer ones are eaten and sent back to the pool.
-                    if (Vector3.Distance(localPosition, _tempCollectible.transform.localPosition) > .75f * scale)
+                    if (Vector3.Distance(localPosition, collectible.transform.localPosition) > .75f * scale)
                     {
-                        _tempCollectible.GotoPosition(localPosition, magnitude);
+                        collectible.GotoPosition(localPosition, magnitude);
                         continue;
                     }
 
-                    AddPoint(_tempCollectible.Point);
-                    CollectiblePool.Instance.ReturnCollectible(_tempCollectible);
+                    AddPoint(collectible.Point);
+                    CollectiblePool.Instance.ReturnCollectible(collectible);
                 }
             }
 
@@ -628,16 +628,16 @@ public class Character : MonoBehaviour
     protected void ManageTailLength(float length)
     {
         float localDist = length;
-        int animationSpheretSize = 0;
-        bool enable = false;
+        int cutIndex = 0;
+        bool trim = false;
 
         for (int i = tailPositions.Count - 1; i >= 1; i--)
         {
             localDist = length - Vector3.Distance(tailPositions[i], tailPositions[i - 1]);
             if (localDist < 0)
             {
-                animationSpheretSize = i;
-                enable = true;
+                cutIndex = i;
+                trim = true;
                 break;
             }
             else
@@ -650,45 +650,45 @@ public class Character : MonoBehaviour
         // length.
         if (tailPositions.Count == 2 && localDist > 0)
         {
-            enable = true;
-            animationSpheretSize = 1;
-            length = Vector3.Distance(tailPositions[animationSpheretSize], tailPositions[animationSpheretSize - 1]);
+            trim = true;
+            cutIndex = 1;
+            length = Vector3.Distance(tailPositions[cutIndex], tailPositions[cutIndex - 1]);
         }
 
-        if (enable)
+        if (trim)
         {
             
-            Vector3 lastNodePos = tailPositions[animationSpheretSize - 1];
+            Vector3 lastNodePos = tailPositions[cutIndex - 1];
 
             // Segments are always axis-aligned, so matching x means the segment is vertical and
             // only y is moved.
-            if (lastNodePos.x == tailPositions[animationSpheretSize].x)
+            if (lastNodePos.x == tailPositions[cutIndex].x)
             {
-                if (lastNodePos.y > tailPositions[animationSpheretSize].y)
+                if (lastNodePos.y > tailPositions[cutIndex].y)
                 {
-                    lastNodePos.y = tailPositions[animationSpheretSize].y + length;
+                    lastNodePos.y = tailPositions[cutIndex].y + length;
                 }
                 else
                 {
-                    lastNodePos.y = tailPositions[animationSpheretSize].y - length;
+                    lastNodePos.y = tailPositions[cutIndex].y - length;
                 }
             }
             else
             {
-                if (lastNodePos.x > tailPositions[animationSpheretSize].x)
+                if (lastNodePos.x > tailPositions[cutIndex].x)
                 {
-                    lastNodePos.x = tailPositions[animationSpheretSize].x + length;
+                    lastNodePos.x = tailPositions[cutIndex].x + length;
                 }
                 else
                 {
-                    lastNodePos.x = tailPositions[animationSpheretSize].x - length;
+                    lastNodePos.x = tailPositions[cutIndex].x - length;
                 }
             }
 
-            tailPositions[animationSpheretSize - 1] = lastNodePos;
+            tailPositions[cutIndex - 1] = lastNodePos;
 
             // Removes from the highest index down, so the lower indices stay valid while deleting.
-            for (int i = animationSpheretSize - 2; i >= 0; i--)
+            for (int i = cutIndex - 2; i >= 0; i--)
             {
                 tailPositions.RemoveAt(i);
             }
@@ -725,20 +725,20 @@ public class Character : MonoBehaviour
 
     protected void ChangeTailScale(float length)
     {
-        float wm;
+        float widthMultiplier;
 
         // Uses integer division: with PointPerWidth 10, a tail of 25 counts as 2. Past
         // CharacterLengthForMaxWidth the width stays at CharacterMaxWidth.
         if (Values.Instance.CharacterLengthForMaxWidth > tailLength / Values.Instance.PointPerWidth)
         {
-            wm = ((Values.Instance.CharacterMaxWidth - Values.Instance.CharacterInitialWidth) / (Values.Instance.CharacterLengthForMaxWidth));
+            widthMultiplier = ((Values.Instance.CharacterMaxWidth - Values.Instance.CharacterInitialWidth) / (Values.Instance.CharacterLengthForMaxWidth));
         }
         else
         {
-            wm = ((Values.Instance.CharacterMaxWidth - Values.Instance.CharacterInitialWidth) / (tailLength / Values.Instance.PointPerWidth));
+            widthMultiplier = ((Values.Instance.CharacterMaxWidth - Values.Instance.CharacterInitialWidth) / (tailLength / Values.Instance.PointPerWidth));
         }
 
-        width = (Values.Instance.CharacterInitialWidth + (wm * (tailLength / Values.Instance.PointPerWidth)));
+        width = (Values.Instance.CharacterInitialWidth + (widthMultiplier * (tailLength / Values.Instance.PointPerWidth)));
 
         tailRenderer.startWidth = width;
         tailRenderer.endWidth = width;

@@ -637,17 +637,17 @@ public class GameManager : MonoBehaviour
         // Every bot not found in view is paused. This keeps work low for off-screen bots.
         for (int i = 0; i < aiCharacters.Length; i++)
         {
-            bool state = false;
+            bool isActive = false;
             for (int j = 0; j < activeEnemyCount; j++)
             {
                 if (ActiveEnemies[j].Index == aiCharacters[i].Index)
                 {
-                    state = true;
+                    isActive = true;
                     break;
                 }
             }
 
-            if (state == false)
+            if (isActive == false)
             {
                 deactiveCharacters.Add(aiCharacters[i]);
             }
@@ -669,7 +669,7 @@ public class GameManager : MonoBehaviour
         var waitUntil = new WaitUntil(() => deadCharacters.Count > 0);
         var wfs = new WaitForSeconds(0.05f);
 
-        int _CharLength = 10;
+        int tailLength = 10;
         while (true)
         {
             //wait for dead character
@@ -685,21 +685,21 @@ public class GameManager : MonoBehaviour
 
                 position = GetRandomPosition();
             }
-            while (Physics2D.OverlapCircle(position, Values.Instance.CharacterBornRadiusToHead, 2304));
+            while (Physics2D.OverlapCircle(position, Values.Instance.CharacterBornRadiusToHead, 1 << GameLayers.Tail.Value | 1 << GameLayers.Character.Value));
 
             Character c = deadCharacters.Dequeue();
 
             // Both branches draw from the same range. Range excludes the maximum.
             if (UnityEngine.Random.Range(0, 2) < 1)
             {
-                _CharLength = UnityEngine.Random.Range(Values.Instance.AiInitialTailLengthMin, Values.Instance.AiInitialTailLengthMax);
+                tailLength = UnityEngine.Random.Range(Values.Instance.AiInitialTailLengthMin, Values.Instance.AiInitialTailLengthMax);
             }
             else
             {
-                _CharLength = UnityEngine.Random.Range(Values.Instance.AiInitialTailLengthMin, Values.Instance.AiInitialTailLengthMax);
+                tailLength = UnityEngine.Random.Range(Values.Instance.AiInitialTailLengthMin, Values.Instance.AiInitialTailLengthMax);
             }
 
-            SpawnCharacter(GetRandomName(), SkinStoreManager.Instance.GetRandomSkinIndex(), c, position, _CharLength, 0);
+            SpawnCharacter(GetRandomName(), SkinStoreManager.Instance.GetRandomSkinIndex(), c, position, tailLength, 0);
         }
     }
 
@@ -1072,9 +1072,9 @@ public class GameManager : MonoBehaviour
         }
     }
 
-    public void AddCharacter2DeadList(Character killer, Character killed, CharacterCollisionPoint howTo)
+    public void AddCharacter2DeadList(Character killer, Character killed, CharacterCollisionPoint collisionPoint)
     {
-        DeadCheckList.Add(new CharacterCollision(killer, killed, howTo));
+        DeadCheckList.Add(new CharacterCollision(killer, killed, collisionPoint));
         RefreshDeadList();
     }
 
