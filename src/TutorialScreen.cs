@@ -55,9 +55,9 @@ public class TutorialScreen : UIScreen
             TutorialShowed = true;
         }
 
-        // from == 0 means the tutorial was opened from the menu; any other value means it leads
+        // HOW_TO_PLAY_PRESSED means the tutorial was opened from the menu; any other value means it leads
         // into the game.
-        if (from == 0)
+        if (from == FROM_WHERE.HOW_TO_PLAY_PRESSED)
         {
             // Listeners are added on every show, so HideScreen must remove them all or each click
             // would fire several times.
