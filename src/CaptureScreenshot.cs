@@ -59,12 +59,9 @@ public class CaptureScreenshot : MonoBehaviour
         paddingX = (int)(paddingX * ratio);
         paddingY = (int)(paddingY * ratio);
         
-        int iw = iconTexture.width;
-        int ih = iconTexture.height;
-            
         // The icon is rescaled once here, so every screenshot reuses a logo that is already sized
         // to the screen.
-        iconTexture = ScaledTexture(iconTexture, (int)(iw * ratio), (int)(ih * ratio));
+        iconTexture = ScaledTexture(iconTexture, (int)(iconTexture.width * ratio), (int)(iconTexture.height * ratio));
         
         // GetPixels returns rows from bottom to top, so pixel (x, y) is at x + y * width. It is
         // stored by column here so the overlay loop can index [x][y].

@@ -46,7 +46,7 @@ public class DangerzoneNotifier : MonoBehaviour
                 WarningPopup.SetActive(true);
                 WarningIcon.SetActive(false);
                 Countdown.SetActive(true);
-                TimeCounter.text = $"{time.ToString("0.00")}";
+                TimeCounter.text = time.ToString("0.00");
                 break;
         }
     }

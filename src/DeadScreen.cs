@@ -83,9 +83,8 @@ public class DeadScreen : UIScreen
 		// count gives step 0, so no best marker can match.
 		int step = score / (rulerTexts.Length - 1);
 
-		int currentLength = 0;
 		// The top label sits one step above the score, e.g. 125 for a score of 100 with step 25.
-		currentLength = score + step;
+		int currentLength = score + step;
 		rulerTexts[0].text = string.Format("{0} m", currentLength);
 
 		for (int i = 1; i < rulerTexts.Length; i++)

@@ -20,7 +20,7 @@ public class RaycastMask : MonoBehaviour, ICanvasRaycastFilter
 
         var rt = (RectTransform)transform;
         Vector2 localPos;
-        RectTransformUtility.ScreenPointToLocalPointInRectangle((RectTransform)this.transform, sp, eventCamera, out localPos);
+        RectTransformUtility.ScreenPointToLocalPointInRectangle(rt, sp, eventCamera, out localPos);
         // Moves the origin from the pivot to the bottom-left, e.g. pivot 0.5, width 100, local x
         // -50 gives 0.
         Vector2 pivotBasedPos = new Vector2(localPos.x + rt.pivot.x * rt.rect.width, localPos.y + rt.pivot.y * rt.rect.height);

@@ -45,7 +45,7 @@ public class ShareScreenshotScreen : UIScreen {
 
     public void ShareOnInstagram () {
         // Shares only when a texture was assigned in ShowScreen; otherwise it just logs.
-        if ((Texture2D) ssImage.texture != null) {
+        if (ssImage.texture != null) {
             AnalyticManager.SendEvent ("UI_Button_ScreenshotPopup_Share");
             AnalyticManager.LogUI_ButtonEvent ("ScreenshotPopup", "Share", null);
             UM_ShareUtility.InstagramShare ("Hey! Look at that awesome screenshot from #snixio ! " + Utils.StorePageURL, CaptureScreenshot.instance.ScreenshotWithLogoTexture);
