@@ -383,10 +383,9 @@ public class AICharacter : Character
     /// </summary>
     IEnumerator Go2Center()
     {
-        Vector3 targetPos = v2Zero;
         isFollow = true;
         aimFollow.enabled = true;
-        this.aimFollow.TargetPosition = targetPos;
+        this.aimFollow.TargetPosition = v2Zero;
         yield return new WaitForSecondsRealtime(2f);
         isFollow = false;
         aimFollow.enabled = false;
@@ -451,13 +450,13 @@ public class AICharacter : Character
 
             if (activeChar > 0)
             {
-                int temp = totalFreq / activeChar;
+                int freqPerEnemy = totalFreq / activeChar;
                 for (int i = 0; i < activeChar; i++)
                 {
                     if (i != activeChar - 1)
                     {
-                        GameManager.Instance.ActiveEnemies[i].Context.UpdateFrequency = temp;
-                        totalFreq -= temp;
+                        GameManager.Instance.ActiveEnemies[i].Context.UpdateFrequency = freqPerEnemy;
+                        totalFreq -= freqPerEnemy;
                     }
                     else
                     {
@@ -522,7 +521,6 @@ public class AICharacter : Character
     /// </summary>
     protected override IEnumerator GenerateCollectibles()
     {
-        int batchSize = 100;
         int totalCount = 0;
         float closestDist = float.PositiveInfinity;
         Vector3 playerLocalPos = GameManager.Instance.Player.transform.localPosition;

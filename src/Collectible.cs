@@ -42,8 +42,8 @@ public class Collectible : MonoBehaviour
         rigid.velocity = Direction(position, transform.localPosition) * magnitude * 2;
     }
 
-    Vector2 Direction(Vector2 vec1, Vector2 vec2)
+    Vector2 Direction(Vector2 target, Vector2 origin)
     {
-        return new Vector2(vec1.x - vec2.x, vec1.y - vec2.y).normalized;
+        return new Vector2(target.x - origin.x, target.y - origin.y).normalized;
     }
 }

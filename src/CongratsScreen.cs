@@ -83,10 +83,10 @@ public class CongratsScreen : UIScreen
         // exists, so a failed capture leaves it off.
         instagramButton.enabled = false;
 
-        Texture2D t = CaptureScreenshot.instance.SkinShotTexture;
+        Texture2D cachedShot = CaptureScreenshot.instance.SkinShotTexture;
         // The cached shot is reused only if its texture name matches the current skin's name.
         // Otherwise a new one is captured for this index.
-        if (t == null || !t.name.Equals(currentSkinObject.name))
+        if (cachedShot == null || !cachedShot.name.Equals(currentSkinObject.name))
         {
             CaptureScreenshot.instance.TakeSkinShoot(currentIndex, () =>
             {
@@ -105,7 +105,7 @@ public class CongratsScreen : UIScreen
         else
         {
             UM_ShareUtility.InstagramShare("Hey! Check out #snixio. I've got a new skin! " + Utils.StorePageURL,
-                t);
+                cachedShot);
             instagramButton.enabled = true;
 
             AnalyticManager.SendEvent(string.Format("UI_Button_UnlockedSkinPopup_Instagram_{0}", nameOfSkin));

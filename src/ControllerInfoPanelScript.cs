@@ -4,34 +4,34 @@ using TMPro;
 
 public class ControllerInfoPanelScript : MonoBehaviour
 {
-    private readonly string message1 = "CHOOSE A DIRECTION\nTO START";
-    private readonly string message2 = "SWIPE ANY DIRECTION\nTO START";
-    private readonly string message3 = "USE ARROWS OR WASD\nTO START";
+    private readonly string chooseDirectionMessage = "CHOOSE A DIRECTION\nTO START";
+    private readonly string swipeMessage = "SWIPE ANY DIRECTION\nTO START";
+    private readonly string keyboardMessage = "USE ARROWS OR WASD\nTO START";
 
     public TextMeshProUGUI InfoText;
 
     /// <summary>
     /// Starts true so that the first frame with no direction shows the start prompt.
     /// </summary>
-    private bool isChange = true;
+    private bool promptHidden = true;
 
     // Update is called once per frame
     void Update()
     {
         // State changes only on a transition, so the text and its visibility are set once per
         // change, not every frame.
-        if (GameManager.Instance.Player.LastAddedDirection != UnitDirection.None && !isChange)
+        if (GameManager.Instance.Player.LastAddedDirection != UnitDirection.None && !promptHidden)
         {
-            isChange = true;
+            promptHidden = true;
             InfoText.gameObject.SetActive(false);
         }
-        else if (GameManager.Instance.Player.LastAddedDirection == UnitDirection.None && isChange)
+        else if (GameManager.Instance.Player.LastAddedDirection == UnitDirection.None && promptHidden)
         {
-            isChange = false;
+            promptHidden = false;
             if (GameManager.Instance.SelectedController == ControllerType.Dynamic)
-                InfoText.text = message2;
+                InfoText.text = swipeMessage;
             else
-                InfoText.text = message1;
+                InfoText.text = chooseDirectionMessage;
             InfoText.gameObject.SetActive(true);
         }
     }

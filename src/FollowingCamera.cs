@@ -122,22 +122,22 @@ public class FollowingCamera : MonoBehaviour
 	/// </summary>
 	private void SetCurrentPosition()
 	{
-		Vector3 v1 = this._transform.localPosition;
-		Vector3 v2 = this.target != null ? this.target.localPosition : Vector3.zero;
+		Vector3 cameraPos = this._transform.localPosition;
+		Vector3 targetPos = this.target != null ? this.target.localPosition : Vector3.zero;
 
 		// Axes left unfollowed keep the camera's own value. With no target the position is left
 		// unchanged.
-		if (this.target != null && v1 != (v2 + this.offset))
+		if (this.target != null && cameraPos != (targetPos + this.offset))
 		{
-			Vector3 p = v1;
+			Vector3 newPos = cameraPos;
 			if (follow_x)
-				p.x = v2.x + this.offset.x;
+				newPos.x = targetPos.x + this.offset.x;
 			if (follow_y)
-				p.y = v2.y + this.offset.y;
+				newPos.y = targetPos.y + this.offset.y;
 			if (follow_z)
-				p.z = v2.z + this.offset.z;
+				newPos.z = targetPos.z + this.offset.z;
 
-			_transform.localPosition = p;
+			_transform.localPosition = newPos;
 		}
 
 		// Edges are only resized while the zoom is moving, so they keep their default size until
@@ -227,9 +227,7 @@ public class FollowingCamera : MonoBehaviour
 
 		// Length of the half diagonal of the view: with size 5 and a 16:9 screen, sqrt(25 + 79) is
 		// about 10.2.
-		float dist = Mathf.Sqrt(camHeight*camHeight + camWidth*camWidth);
-
-		return dist;
+		return Mathf.Sqrt(camHeight*camHeight + camWidth*camWidth);
 	}
 
 	/// <summary>
@@ -239,17 +237,16 @@ public class FollowingCamera : MonoBehaviour
 	{
 		Gizmos.color = Color.yellow;
 
-		// Names are swapped: x is the width and y the height, so the box drawn is correct. It
-		// shows lodBound as last computed, around the current position.
-		float camHeightHalf = lodBound.size.x*0.5f;
-		float camWidthHalf = lodBound.size.y*0.5f;
+		// Shows lodBound as last computed, around the current position.
+		float camWidthHalf = lodBound.size.x*0.5f;
+		float camHeightHalf = lodBound.size.y*0.5f;
 
 		Vector3 pos = transform.localPosition;
 
-		Vector3 tl = new Vector3(pos.x - camHeightHalf, pos.y + camWidthHalf, 1);
-		Vector3 tr = new Vector3(pos.x + camHeightHalf, pos.y + camWidthHalf, 1);
-		Vector3 bl = new Vector3(pos.x - camHeightHalf, pos.y - camWidthHalf, 1);
-		Vector3 br = new Vector3(pos.x + camHeightHalf, pos.y - camWidthHalf, 1);
+		Vector3 tl = new Vector3(pos.x - camWidthHalf, pos.y + camHeightHalf, 1);
+		Vector3 tr = new Vector3(pos.x + camWidthHalf, pos.y + camHeightHalf, 1);
+		Vector3 bl = new Vector3(pos.x - camWidthHalf, pos.y - camHeightHalf, 1);
+		Vector3 br = new Vector3(pos.x + camWidthHalf, pos.y - camHeightHalf, 1);
 
 		Gizmos.DrawLine(tl, tr);
 		Gizmos.DrawLine(tr, br);

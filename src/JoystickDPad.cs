@@ -198,17 +198,17 @@ public class JoystickDPad : MonoBehaviour, IPointerEnterHandler, IPointerExitHan
 
 		if (distance > threshold) {
 
-			Vector2 direction = (pos - centerPos).normalized;
+			Vector2 dragDirection = (pos - centerPos).normalized;
 
 			// 0.7 is just under sin 45°, so near-exact diagonals like (0.707, 0.707) match no
-			// branch and keep the previous direction.
-			if (direction.y > 0.7f && direction.x > -0.7f && direction.x < 0.7f) {
+			// branch and keep the previous dragDirection.
+			if (dragDirection.y > 0.7f && dragDirection.x > -0.7f && dragDirection.x < 0.7f) {
 				ChangeDirection (DPadDirection.Up);
-			} else if (direction.y < -0.7f && direction.x > -0.7f && direction.x < 0.7f) {
+			} else if (dragDirection.y < -0.7f && dragDirection.x > -0.7f && dragDirection.x < 0.7f) {
 				ChangeDirection (DPadDirection.Down);
-			} else if (direction.x > 0.7f && direction.y > -0.7f && direction.y < 0.7f) {
+			} else if (dragDirection.x > 0.7f && dragDirection.y > -0.7f && dragDirection.y < 0.7f) {
 				ChangeDirection (DPadDirection.Right);
-			} else if (direction.x < -0.7f && direction.y > -0.7f && direction.y < 0.7f) {
+			} else if (dragDirection.x < -0.7f && dragDirection.y > -0.7f && dragDirection.y < 0.7f) {
 				ChangeDirection (DPadDirection.Left);
 			}
 		} else {

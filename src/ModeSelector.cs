@@ -91,11 +91,11 @@ public class ModeSelector : MonoBehaviour, IDragHandler, IBeginDragHandler, IEnd
 
         // One full rect width of drag moves the animation by 1, and dragging left increases it.
         // For example, a width of 1000 and delta.x of -50 gives +0.05.
-        float deltaTime = currTime - eventData.delta.x / rectTransform.sizeDelta.x;
+        float newTime = currTime - eventData.delta.x / rectTransform.sizeDelta.x;
 
-        if (deltaTime != currTime)
+        if (newTime != currTime)
         {
-            ChangePosition(deltaTime);
+            ChangePosition(newTime);
         }
     }
 
@@ -152,7 +152,7 @@ public class ModeSelector : MonoBehaviour, IDragHandler, IBeginDragHandler, IEnd
         }
         else if (center == 3)
         {
-            for (int l = 0, k = modeButtons.Length; l < 3; l++)
+            for (int l = 0; l < 3; l++)
             {
                 modeButtons[l].transform.SetAsLastSibling();
             }

@@ -95,7 +95,7 @@ public class RewardedSkinPopup : MonoBehaviour
         // a culture change between saving and reading keeps the parse.
         if (RewardedSkinCountdown != "None")
         {
-            tempDate = System.Convert.ToDateTime(RewardedSkinCountdown, System.Globalization.CultureInfo.InvariantCulture);
+            countdownStartDate = System.Convert.ToDateTime(RewardedSkinCountdown, System.Globalization.CultureInfo.InvariantCulture);
 
             CountdownMessage.SetActive(true);
             NoVideoMessage.SetActive(false);
@@ -130,7 +130,7 @@ public class RewardedSkinPopup : MonoBehaviour
         }
     }
 
-    System.DateTime tempDate;
+    System.DateTime countdownStartDate;
 
     private void OnDisable()
     {
@@ -173,7 +173,7 @@ public class RewardedSkinPopup : MonoBehaviour
             {
                 // The remaining span is turned into a DateTime only for formatting, so spans of 24
                 // hours or more lose their day part.
-                Countdown.text = new System.DateTime((tempDate.AddHours(timeLimit) - System.DateTime.UtcNow).Ticks).ToString("HH:mm:ss");
+                Countdown.text = new System.DateTime((countdownStartDate.AddHours(timeLimit) - System.DateTime.UtcNow).Ticks).ToString("HH:mm:ss");
             }
             else
             {
@@ -264,7 +264,7 @@ public class RewardedSkinPopup : MonoBehaviour
         // until it expires.
         if (!RewardedSkinCountdown.Equals("None"))
         {
-            tempDate = System.Convert.ToDateTime(RewardedSkinCountdown, System.Globalization.CultureInfo.InvariantCulture);
+            countdownStartDate = System.Convert.ToDateTime(RewardedSkinCountdown, System.Globalization.CultureInfo.InvariantCulture);
 
             CountdownMessage.SetActive(true);
             NoVideoMessage.SetActive(false);

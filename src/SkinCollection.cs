@@ -72,10 +72,10 @@ public class SkinCollection : MonoBehaviour {
         IndexList = new List<int> ();
         // Pages initialize their skin items here, so those items have their SkinObject before any
         // check below.
-        foreach (var item in skinPages) {
-            item.Initialize ();
-            pageToggleGroup.RegisterToggle (item.toggle);
-            item.toggle.group = pageToggleGroup;
+        foreach (var page in skinPages) {
+            page.Initialize ();
+            pageToggleGroup.RegisterToggle (page.toggle);
+            page.toggle.group = pageToggleGroup;
         }
 
         // A saved skin that is no longer unlocked falls back to item and skin 0.

@@ -357,9 +357,9 @@ public class SkinSelector : MonoBehaviour
     /// </summary>
     void Handle_ChooseColorPrevButton()
     {
-        int nextIndex = selectedMultipleSkinItem.skinIndex - 1;
-        if (nextIndex < selectedMultipleSkinItem.startSkinIndex) { nextIndex = selectedMultipleSkinItem.endSkinIndex; }
-        selectedMultipleSkinItem.SetItemIndex(nextIndex);
+        int prevIndex = selectedMultipleSkinItem.skinIndex - 1;
+        if (prevIndex < selectedMultipleSkinItem.startSkinIndex) { prevIndex = selectedMultipleSkinItem.endSkinIndex; }
+        selectedMultipleSkinItem.SetItemIndex(prevIndex);
         SetItemVisuals(selectedMultipleSkinItem.SkinObject);
     }
 

@@ -11,10 +11,10 @@ public class SkinShotCanvas : MonoBehaviour
     /// </summary>
     public void SetSkin(int skinIndex)
     {
-        SkinObject so = SkinStoreManager.Instance.SkinStore.skinObjects[skinIndex];
+        SkinObject skinObject = SkinStoreManager.Instance.SkinStore.skinObjects[skinIndex];
 
-        tailImage.sprite = so.skinSprites.tailSprite;
-        headImage.sprite = so.skinSprites.headSprite;
+        tailImage.sprite = skinObject.skinSprites.tailSprite;
+        headImage.sprite = skinObject.skinSprites.headSprite;
 
     }
 }
