@@ -186,7 +186,7 @@ public class BotTests
     public void DifficultyStepFollowsTheBestLength()
     {
         // best length -> evading at first; no step evades after 11 s
-        // (a best below 40 is the new player's step, in the bots' job test)
+        // (a best below 40 is the new player's step, in BotsSteerToPelletsAndAwayFromDangerPauseOutOfViewGrowAndRespawn)
         foreach (var step in new[] { (99, true), (100, false) })
         {
             using (var play = Arena.Start(Arena.Veteran.Replace("200", step.Item1.ToString())))

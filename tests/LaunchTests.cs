@@ -23,7 +23,7 @@ public class LaunchTests
         }
     }
 
-    // Job 1: each launch is a session; a later UTC day adds one to the daily-play streak, the same day does not.
+    // Each launch is a session; a later UTC day adds one to the daily-play streak, the same day does not.
     [Fact]
     public void LaunchCountsSessionAndDailyPlayOncePerDay()
     {
@@ -57,7 +57,7 @@ public class LaunchTests
         }
     }
 
-    // Job 1: goals already met when the game starts (a saved best kill at the Kill skin's limit, a second
+    // Goals already met when the game starts (a saved best kill at the Kill skin's limit, a second
     // play day for the DailyPlay skin) unlock those skins and Congrats shows them one by one, then the menu.
     [Fact]
     public void SkinsAlreadyEarnedAreAnnouncedOnCongratsAtLaunch()

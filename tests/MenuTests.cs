@@ -10,7 +10,7 @@ public class MenuTests
         return play.Scene.Screens.CurrentScreenType;
     }
 
-    // Job 2: First screen Play -> Tutorial (leading into the game) -> Start Game starts a round.
+    // First screen Play -> Tutorial (leading into the game) -> Start Game starts a round.
     [Fact]
     public void FirstScreenPlayLeadsThroughTutorialIntoARound()
     {
@@ -26,7 +26,7 @@ public class MenuTests
         }
     }
 
-    // Job 3: the menu shows the saved name and the best and last stats; a typed name is the round's name and is saved.
+    // The menu shows the saved name and the best and last stats; a typed name is the round's name and is saved.
     [Fact]
     public void MenuShowsStatsAndKeepsTheTypedName()
     {
@@ -46,7 +46,7 @@ public class MenuTests
         }
     }
 
-    // Job 3: Play -> Tutorial if never shown, else the start-longer offer when a rewarded ad is ready, else a round.
+    // Play -> Tutorial if never shown, else the start-longer offer when a rewarded ad is ready, else a round.
     [Fact]
     public void MenuPlayRoutesToTutorialOfferOrRound()
     {
@@ -68,7 +68,7 @@ public class MenuTests
         }
     }
 
-    // Job 4: dragging the carousel snaps to one of five modes and saves it; a Coming Soon mode does not play,
+    // Dragging the carousel snaps to one of five modes and saves it; a Coming Soon mode does not play,
     // Classic does; the saved mode comes back at launch.
     [Fact]
     public void ModeCarouselSavesTheChoiceAndOnlyClassicPlays()
@@ -98,7 +98,7 @@ public class MenuTests
         }
     }
 
-    // Job 5: Watch -> a finished ad starts the offered longer snake and counts a start-longer.
+    // Watch -> a finished ad starts the offered longer snake and counts a start-longer.
     [Fact]
     public void StartLongerOfferFinishedAdGivesTheLongerSnake()
     {
@@ -119,7 +119,7 @@ public class MenuTests
         }
     }
 
-    // Job 5: an aborted ad or Close -> a round at the normal length, not counted.
+    // An aborted ad or Close -> a round at the normal length, not counted.
     [Fact]
     public void StartLongerOfferAbortOrCloseGiveANormalRound()
     {

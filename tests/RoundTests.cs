@@ -35,7 +35,7 @@ public class RoundTests
         return pellets.Count(c => Mathf.Abs(c.transform.position.x) < 60 && Mathf.Abs(c.transform.position.y) < 60);
     }
 
-    // Job 6: each controller steers (fixed left and right pads, dynamic pad, swipes, touch pad); the prompt stays
+    // Each controller steers (fixed left and right pads, dynamic pad, swipes, touch pad); the prompt stays
     // until the first direction.
     [Fact]
     public void SteeringByPadsSwipesAndTouchPad()
@@ -84,7 +84,7 @@ public class RoundTests
         }
     }
 
-    // Job 7: the snake moves, eats pellets and grows; the camera follows; boost speeds up a snake longer than
+    // The snake moves, eats pellets and grows; the camera follows; boost speeds up a snake longer than
     // the start length while held; eaten pellets come back so the area keeps its minimum.
     [Fact]
     public void ARoundMovesEatsGrowsFollowsAndBoosts()
