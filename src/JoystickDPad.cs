@@ -201,7 +201,7 @@ public class JoystickDPad : MonoBehaviour, IPointerEnterHandler, IPointerExitHan
 			Vector2 dragDirection = (pos - centerPos).normalized;
 
 			// 0.7 is just under sin 45°, so near-exact diagonals like (0.707, 0.707) match no
-			// branch and keep the previous dragDirection.
+			// branch and keep the previous direction.
 			if (dragDirection.y > 0.7f && dragDirection.x > -0.7f && dragDirection.x < 0.7f) {
 				ChangeDirection (DPadDirection.Up);
 			} else if (dragDirection.y < -0.7f && dragDirection.x > -0.7f && dragDirection.x < 0.7f) {

@@ -232,8 +232,9 @@ public class SkinCollection : MonoBehaviour {
             DataManager.LastDailyPlayDate = DateTime.UtcNow.ToString (CultureInfo.InvariantCulture);
         }
         DateTime lastDate = Convert.ToDateTime (DataManager.LastDailyPlayDate, CultureInfo.InvariantCulture).Date;
-        if (DateTime.UtcNow.Date > lastDate) {
-            DataManager.ConsecutiveDailyPlay = DateTime.UtcNow.Date == lastDate.AddDays (1) ? DataManager.ConsecutiveDailyPlay + 1 : 1;
+        DateTime today = DateTime.UtcNow.Date;
+        if (today > lastDate) {
+            DataManager.ConsecutiveDailyPlay = today == lastDate.AddDays (1) ? DataManager.ConsecutiveDailyPlay + 1 : 1;
             DataManager.LastDailyPlayDate = DateTime.UtcNow.ToString (CultureInfo.InvariantCulture);
         }
 

@@ -55,8 +55,8 @@ public class TutorialScreen : UIScreen
             TutorialShowed = true;
         }
 
-        // HOW_TO_PLAY_PRESSED means the tutorial was opened from the menu; any other value means it leads
-        // into the game.
+        // HOW_TO_PLAY_PRESSED means the tutorial was opened from the menu; any other value means it
+        // leads into the game.
         if (from == FROM_WHERE.HOW_TO_PLAY_PRESSED)
         {
             // Listeners are added on every show, so HideScreen must remove them all or each click
